@@ -1,0 +1,225 @@
+using System;
+using System.Linq;
+using Soneta.Business;
+using Soneta.Business.Db;
+using Soneta.Core.Config;
+using System.Runtime;
+using Soneta.Core;
+using Soneta.WBankowy;
+using Soneta.Kasa;
+using Soneta.Ksiega;
+using Soneta.Types;
+using Soneta.Waluty;
+using dalreFen;
+using Soneta.Handel;
+
+namespace TeldaRia.Extender
+{
+    using System;
+    using Soneta.Kadry;
+    using Soneta.Kasa;
+
+    partial class EdpDokBaseService : Virtual.EdPSaldeo
+    {
+        /// <summary>
+        /// Shared result of the import run; the caller reads its Code and per-kind summaries after
+        /// importing.
+        /// </summary>
+        internal Status_importu Status;
+
+        internal Soneta.Business.Session session { get; set; }
+        internal Classes.DokParam dokpar { get; set; }
+        internal TeldaRia.Extender.Kontrahenci.EdpKontrahenciServices KontrahenciServices { get; set; }
+
+        /// <summary>
+        /// dokp must not be null; it supplies both the base-class wait setting and the import
+        /// options used by the other methods.
+        /// </summary>
+        internal EdpDokBaseService(Session sess, Classes.DokParam dokp) : base(dokp.Oczekiwanie)
+        {
+            session = sess;
+            dokpar = dokp;
+            Company_program_id = Tools.Tools.Ustal_company_program_id(session);
+            // When the company has no NIP the helper returns this message text instead of an id,
+            // so that sentinel is turned into an exception here.
+            if (Company_program_id == "Firma ma nie uzupełniony numer NIP.")
+                throw new Exception("Firma ma nie uzupełniony numer NIP.");
+            KontrahenciServices = new Kontrahenci.EdpKontrahenciServices(dokpar.Oczekiwanie, session);
+            Status = new Status_importu();
+        }
+
+        /// <summary>
+        /// This constructor leaves dokpar and KontrahenciServices unset, so members that read them
+        /// need an instance built with the other constructor.
+        /// </summary>
+        internal EdpDokBaseService(Session sess, int sek) : base(sek)
+        {
+            session = sess;
+            Company_program_id = Tools.Tools.Ustal_company_program_id(session);
+            Status = new Status_importu();
+        }
+
+        internal void Dodaj_opis_analityczny(Soneta.Kasa.Zaplata zaplata, KsiegaModule ks, ANALYTICAL_DESC a, decimal kurs, string waluta)
+        {
+            var elemOpisu = new ElementOpisuZrodla(zaplata);
+            // The row is attached to the module before its fields are filled.
+            ks.OpisAnalityczny.AddRow(elemOpisu);
+
+            elemOpisu.Wymiar = Tools.Tools.Ustaw_wartosc_pola(128, a.DIMENSION_MAPPING, a.DIMENSION_NAME, "saldeo");
+            elemOpisu.Symbol = Tools.Tools.Ustaw_wartosc_pola(128, a.NETTO_ACCOUNT, a.SYMBOL, zaplata.Opis);
+            if (!string.IsNullOrEmpty(a.NETTO))
+            {
+                decimal netto = 0;
+                // Decimal points become commas before parsing, so this depends on the current
+                // culture; an unparsable value leaves netto at 0, e.g. "12.50" becomes "12,50".
+                decimal.TryParse(a.NETTO.Replace(".", ","), out netto);
+
+                // A zero rate is treated as 1, so the PLN amount then equals the document-currency
+                // amount.
+                if (kurs == 0)
+                    kurs = 1;
+
+                // The setting decides which field holds PLN and which holds the document currency.
+                if (dokpar.OpisAnalitWalutowy == OpisAnalitWalutowy.PLN)
+                {
+                    // Only the PLN amount is made non-negative; the currency amount keeps its
+                    // sign, e.g. netto -100 at rate 4.2 gives 420 PLN and -100 in the currency.
+                    elemOpisu.Kwota = new Currency(Math.Abs(netto) * kurs, "PLN");
+                    elemOpisu.KwotaDodatkowa = new Currency(netto, waluta);
+                }
+                else
+                {
+                    elemOpisu.KwotaDodatkowa = new Currency(Math.Abs(netto) * kurs, "PLN");
+                    elemOpisu.Kwota = new Currency(netto, waluta);
+                }
+            }
+
+            elemOpisu.Opis = Tools.Tools.Ustaw_wartosc_pola(80, a.DESCRIPTION, a.SYMBOL, zaplata.Opis, "brak opisu");
+
+            if (a.FEATURES != null && a.FEATURES.Count > 0)
+                Dodaj_cechy(a.FEATURES, elemOpisu);
+        }
+
+        internal void Dodaj_opis_analityczny(Soneta.EwidencjaVat.HandlowyEwidencja ewidencja, KsiegaModule ks, ANALYTICAL_DESC a, decimal kurs, string waluta)
+        {
+            Soneta.Ksiega.ElementOpisuEwidencji elemOpisu = null;
+            // Any register that is not a purchase one is cast to the sales type; another type
+            // would throw InvalidCastException.
+            if (ewidencja is Soneta.EwidencjaVat.ZakupEwidencja)
+                elemOpisu = new ElementOpisuEwidencji((Soneta.EwidencjaVat.ZakupEwidencja)ewidencja);
+            else
+                elemOpisu = new ElementOpisuEwidencji((Soneta.EwidencjaVat.SprzedazEwidencja)ewidencja);
+
+            ks.OpisAnalityczny.AddRow(elemOpisu);
+
+            elemOpisu.Wymiar = Tools.Tools.Ustaw_wartosc_pola(128, a.DIMENSION_MAPPING, a.DIMENSION_NAME, Classes.Common.TraceName);
+            elemOpisu.Symbol = Tools.Tools.Ustaw_wartosc_pola(128, a.NETTO_ACCOUNT, a.SYMBOL, ewidencja.Opis);
+            if (!string.IsNullOrEmpty(a.NETTO))
+            {
+                decimal netto = 0;
+                decimal.TryParse(a.NETTO.Replace(".", ","), out netto);
+
+                // Here the rate is used as given, so a zero rate yields a zero PLN amount, and the
+                // sign of netto is kept on both amounts.
+                if (dokpar.OpisAnalitWalutowy == OpisAnalitWalutowy.PLN)
+                {
+                    elemOpisu.Kwota = new Currency((netto * kurs), "PLN");
+                    elemOpisu.KwotaDodatkowa = new Currency(netto, waluta);
+                }
+                else
+                {
+                    elemOpisu.KwotaDodatkowa = new Currency((netto * kurs), "PLN");
+                    elemOpisu.Kwota = new Currency(netto, waluta);
+                }
+            }
+
+            elemOpisu.Opis = Tools.Tools.Ustaw_wartosc_pola(80, a.DESCRIPTION, a.SYMBOL, ewidencja.Opis, "brak opisu");
+
+            if (a.FEATURES != null && a.FEATURES.Count > 0)
+                Dodaj_cechy(a.FEATURES, elemOpisu);
+        }
+
+        /// <summary>
+        /// Creates any missing feature definitions in a separate session, so they are saved
+        /// independently of the caller's session.
+        /// </summary>
+        internal static void AddFeatures(string[] featuresList, Type type, string tableName, Session session, bool historical, bool dictionary)
+        {
+            using (Session nses = session.Login.CreateSession(false, true))
+            {
+                CoreModule coreModule = CoreModule.GetInstance(nses);
+                FeatureDefinitions fd = coreModule.DokEwidencja.FeatureDefinitions;
+
+                using (ITransaction t = nses.Logout(true))
+                {
+                    foreach (string s in featuresList)
+                    {
+                        // Names that already exist are skipped, so repeating the call with the
+                        // same list adds nothing.
+                        if (!fd.Contains(s))
+                        {
+                            FeatureDefinition nf = new FeatureDefinition(tableName);
+                            coreModule.DefDokumentow.FeatureDefinitions.BaseTable.AddRow(nf);
+                            nf.Name = s;
+                            if (historical)
+                                nf.History = true;
+                            nf.ReadOnlyMode = FeatureReadOnlyMode.None;
+                            if (dictionary)
+                                nf.IsDictionary = true;
+
+                            // Types outside this list fall back to a string feature.
+                            if (type == typeof(string))
+                                nf.TypeNumber = FeatureTypeNumber.String;
+                            else if (type == typeof(Date))
+                                nf.TypeNumber = FeatureTypeNumber.Date;
+                            else if (type == typeof(double))
+                                nf.TypeNumber = FeatureTypeNumber.Double;
+                            else if (type == typeof(DoubleCy))
+                                nf.TypeNumber = FeatureTypeNumber.DoubleCy;
+                            else if (type == typeof(decimal))
+                                nf.TypeNumber = FeatureTypeNumber.Decimal;
+                            else
+                                nf.TypeNumber = FeatureTypeNumber.String;
+
+                        }
+                    }
+                    // The transaction must be committed before Save, otherwise the new definitions
+                    // are not written.
+                    t.Commit();
+                }
+                nses.Save();
+            }
+        }
+
+        internal double UstalWersje(string p)
+        {
+            // Both separators are mapped to the culture's separator, e.g. "10.2" parses as 10.2 in
+            // any culture; unparsable text yields 0.
+            p = p.Replace(",", ".").Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator);
+            double ver = 0;
+            double.TryParse(p, out ver);
+            return ver;
+        }
+
+        internal TabelaKursowa UstawTabeleKursowa(Session session)
+        {
+            WalutyModule wm = WalutyModule.GetInstance(session);
+            // Newer versions look the table up by name and return null unless exactly one table
+            // matches, so callers must handle null.
+            if (UstalWersje(Soneta.Tools.CoreTools.Version) > 10)
+            {
+                var view = wm.TabeleKursowe.CreateView();
+                view.Condition &= new FieldCondition.Equal("Nazwa", "NBP - kurs średni");
+                if (view.Count == 1)
+                {
+                    return (TabelaKursowa)view.First();
+                }
+                else
+                    return null;
+
+            }
+            else
+                return wm.TabeleKursowe.NBP;
+        }
+    }
+}

@@ -1,10 +1,8 @@
 using Soneta.Business;
 using Soneta.Business.Licence;
 using Soneta.Core;
-using DravevanDataObjects;
 using Soneta.EwidencjaVat;
 using System.Diagnostics;
-using TeldaRia.Services;
 using TeldaRia.Classes;
 using TeldaRia.Tools;
 using static Soneta.Types.DravevanNwLoginInformationDetails.LicenceKolejneRozszerzenia;
@@ -16,7 +14,6 @@ using Soneta.Zadania;
 using dalreFen;
 using Soneta.Ksiega;
 using TeldaRia.Extender;
-using TeldaRia.Views;
 using System.Xml.Serialization;
 using Soneta.Types.DravevanNwLoginInformationDetails;
 using Soneta.Business.UI;

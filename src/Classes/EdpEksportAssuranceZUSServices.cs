@@ -206,7 +206,7 @@ namespace TeldaRia.Classes
                                     if (tez1 != null && tez1.ToString() != "")
                                     {
                                         desc.ASSURANCE_DETAILS.PERSON_ID_TYPE = tez1.ToString();
-                                        desc.ASSURANCE_DETAILS.PERSON_ID = dra.GetWartoscPola("DIPL", "DokNum");
+                                        desc.ASSURANCE_DETAILS.PERSON_ID = dra.GetWartoscPola("DIPL", "DokNum")?.ToString();
                                     }
                                 }
                             }

@@ -80,7 +80,7 @@ namespace TeldaRia.Extender
                     kurs = 1;
 
                 // The setting decides which field holds PLN and which holds the document currency.
-                if (dokpar.OpisAnalitWalutowy == OpisAnalitWalutowy.PLN)
+                if (dokpar.OpisAnalitWalutowy == TeldaRia.Configuration.opisAnalitWalutowy.PLN)
                 {
                     // Only the PLN amount is made non-negative; the currency amount keeps its
                     // sign, e.g. netto -100 at rate 4.2 gives 420 PLN and -100 in the currency.
@@ -121,7 +121,7 @@ namespace TeldaRia.Extender
 
                 // Here the rate is used as given, so a zero rate yields a zero PLN amount, and the
                 // sign of netto is kept on both amounts.
-                if (dokpar.OpisAnalitWalutowy == OpisAnalitWalutowy.PLN)
+                if (dokpar.OpisAnalitWalutowy == TeldaRia.Configuration.opisAnalitWalutowy.PLN)
                 {
                     elemOpisu.Kwota = new Currency((netto * kurs), "PLN");
                     elemOpisu.KwotaDodatkowa = new Currency(netto, waluta);
@@ -137,6 +137,72 @@ namespace TeldaRia.Extender
 
             if (a.FEATURES != null && a.FEATURES.Count > 0)
                 Dodaj_cechy(a.FEATURES, elemOpisu);
+        }
+
+        /// <summary>
+        /// Writes the features of an analytical description line to its new element. The feature
+        /// name is NAME_MAPPING, else CODE (the dimension code the export sent, i.e. the feature
+        /// name), else NAME; the value is VALUE_MAPPING, else VALUE. The value is converted by the
+        /// type of the feature's definition; a reference feature gets the row whose code, as the
+        /// dimension export sends it (the segment of a dictionary element, else the row's text),
+        /// equals the value. A feature without a definition, or a value that cannot be converted,
+        /// is traced and skipped.
+        /// </summary>
+        internal void Dodaj_cechy(System.Collections.Generic.List<FEATURE> cechy, ElementOpisu elem)
+        {
+            foreach (FEATURE cecha in cechy)
+            {
+                string nazwa = !string.IsNullOrEmpty(cecha.NAME_MAPPING) ? cecha.NAME_MAPPING
+                             : !string.IsNullOrEmpty(cecha.CODE) ? cecha.CODE : cecha.NAME;
+                string wartosc = !string.IsNullOrEmpty(cecha.VALUE_MAPPING) ? cecha.VALUE_MAPPING : cecha.VALUE;
+
+                FeatureDefinition fd = elem.Features.Definitions.FirstOrDefault(d => d.Name == nazwa);
+                if (fd == null)
+                {
+                    System.Diagnostics.Trace.WriteLine(string.Format("Brak definicji cechy {0} opisu analitycznego. Wartość {1} pominięta.", nazwa, wartosc), Classes.Common.TraceName);
+                    continue;
+                }
+
+                object wartoscCechy = null;
+                switch (fd.TypeNumber)
+                {
+                    case FeatureTypeNumber.Int:
+                        int liczba;
+                        if (int.TryParse(wartosc, out liczba))
+                            wartoscCechy = liczba;
+                        break;
+                    case FeatureTypeNumber.Decimal:
+                        decimal kwota;
+                        if (decimal.TryParse(wartosc, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out kwota))
+                            wartoscCechy = kwota;
+                        break;
+                    case FeatureTypeNumber.Double:
+                        double ilosc;
+                        if (double.TryParse(wartosc, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out ilosc))
+                            wartoscCechy = ilosc;
+                        break;
+                    case FeatureTypeNumber.Enum:
+                        foreach (Row row in fd.ReferenceTable.Rows)
+                        {
+                            string kod = row is Soneta.Core.IElementSlownika ? ((Soneta.Core.IElementSlownika)row).Segment : row.ToString();
+                            if (kod == wartosc)
+                            {
+                                wartoscCechy = row;
+                                break;
+                            }
+                        }
+                        break;
+                    default:
+                        wartoscCechy = wartosc;
+                        break;
+                }
+                if (wartoscCechy == null)
+                {
+                    System.Diagnostics.Trace.WriteLine(string.Format("Nie można ustawić cechy {0} opisu analitycznego na wartość {1}. Cecha pominięta.", nazwa, wartosc), Classes.Common.TraceName);
+                    continue;
+                }
+                elem.Features[nazwa] = wartoscCechy;
+            }
         }
 
         /// <summary>

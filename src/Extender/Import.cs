@@ -19,7 +19,6 @@ using Soneta.Ksiega;
 using System.Web;
 using Soneta.Crm;
 using System.Diagnostics;
-using TeldaRia.Kadry.Pracownicy;
 using Soneta.Waluty;
 
 namespace TeldaRia.Extender

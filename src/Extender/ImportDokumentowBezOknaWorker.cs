@@ -18,6 +18,10 @@ namespace TeldaRia.Extender
         {
             this.context = cx;
         }
+        [Action("/&SaldeoSMART/&Import/&Import dokumentów", Description = "Import dokumentów z Saldeo",
+            Priority = 1,
+            Icon = ActionIcon.Merge,
+            Mode = ActionMode.SingleSession, Target = ActionTarget.Menu)]
         public object Start()
         {
             // The licence check comes first, so a missing or invalid add-in licence stops the

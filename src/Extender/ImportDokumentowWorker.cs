@@ -26,6 +26,10 @@ namespace TeldaRia.Extender
             set;
         }
 
+        [Action("/&SaldeoSMART/&Import/&Import dokumentów", Description = "Import dokumentów z Saldeo",
+            Priority = 1,
+            Icon = ActionIcon.Merge,
+            Mode = ActionMode.SingleSession, Target = ActionTarget.Menu)]
         public object Start()
         {
             LoginExtensions.CheckAddinLicence(Session.Login, DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja, true);

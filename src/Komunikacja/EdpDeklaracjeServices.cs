@@ -20,7 +20,6 @@ using Soneta.KadryPlace;
 using Soneta.Deklaracje;
 using TeldaRia.Classes.Declaration;
 using Soneta.Deklaracje.DeklaracjeModule;
-using CompanyProgramId = TeldaRia.Classes.Declaration.CompanyProgramId;
 using Folder = TeldaRia.Classes.Financial_Balance.Folder;
 using TeldaRia.Classes.Financial_Balance;
 

@@ -8,6 +8,7 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using TeldaRia.Classes;
 using static TeldaRia.Classes.Common;
+using dalreFen;
 
 namespace TeldaRia.SaldeoConnect
 {

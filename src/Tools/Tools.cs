@@ -16,9 +16,7 @@ namespace TeldaRia.Tools
     {
         internal static bool IsEmail(string email)
         {
-            // The unescaped dot matches any character, so a domain part without a dot can still
-            // pass.
-            const string exp = "^[-_0-9a-zA-Z.]+@[-_0-9a-zA-Z]+.[-_0-9a-zA-Z.]+$";
+            const string exp = "^[-_0-9a-zA-Z.]+@[-_0-9a-zA-Z]+\\.[-_0-9a-zA-Z.]+$";
             Regex re = new Regex(exp);
             return re.IsMatch(email);
         }

@@ -22,6 +22,43 @@ namespace TeldaRia.Extender.Firma
             }
         }
 
+        /// <summary>
+        /// Builds the company from the company's seal and puts that same object into xml, so the
+        /// changes made in the parameters window reach the file. The EU VAT number takes precedence
+        /// over NIP. The Saldeo user's data are left for the user to fill in.
+        /// </summary>
+        internal COMPANY UtworzenieFirmy()
+        {
+            var pieczatka = Soneta.Core.CoreModule.GetInstance(session).Config.Firma.Pieczątka;
+            COMPANY firma = new COMPANY
+            {
+                COMPANY_PROGRAM_ID = Company_program_id,
+                FULL_NAME = pieczatka.NazwaPelna,
+                SHORT_NAME = pieczatka.Nazwa,
+                CITY = pieczatka.Adres.Miejscowosc,
+                POSTCODE = pieczatka.Adres.KodPocztowyS
+            };
+            if (!string.IsNullOrEmpty(pieczatka.EuVAT))
+            {
+                firma.VAT_NUMBER = pieczatka.EuVAT;
+            }
+            else
+            {
+                firma.VAT_NUMBER = pieczatka.NIP;
+            }
+            if (!string.IsNullOrEmpty(pieczatka.Adres.NrLokalu))
+            {
+                firma.STREET = String.Format("{0} {1}/{2}", pieczatka.Adres.Ulica, pieczatka.Adres.NrDomu, pieczatka.Adres.NrLokalu);
+            }
+            else
+            {
+                firma.STREET = String.Format("{0} {1}", pieczatka.Adres.Ulica, pieczatka.Adres.NrDomu).Trim();
+            }
+            xml = new ROOT();
+            xml.COMPANIES.Add(firma);
+            return firma;
+        }
+
 
         /// <summary>
         /// Error record with a short description and an optional full text taken from an exception;

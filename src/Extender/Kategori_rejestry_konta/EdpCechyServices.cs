@@ -5,6 +5,7 @@ using Soneta.Business;
 using Soneta.Business.Db;
 using Soneta.Ksiega;
 using TeldaRia.Classes;
+using AnalitFeatures = TeldaRia.Classes.AnalitFeatures;
 using TeldaRia.Extender.Kategori_rejestry_konta;
 using TeldaRia.Tools;
 using System.Linq;

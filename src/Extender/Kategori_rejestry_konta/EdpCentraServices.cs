@@ -1,6 +1,7 @@
 using System;
 using Soneta.Business;
 using TeldaRia.Classes;
+using AnalitFeatures = TeldaRia.Classes.AnalitFeatures;
 using System.IO;
 using System.Xml;
 using System.Linq;

@@ -299,7 +299,7 @@ namespace TeldaRia.Extender.Kategori_rejestry_konta
             ROOT xml_categorie = new ROOT();
             TeldaRia.Classes.AnalitFeatures.ROOT wymiar = new TeldaRia.Classes.AnalitFeatures.ROOT();
             string plik = string.Empty;
-            if (typ == TypyWSaldeo.kategoria)
+            if (typ == TypyWSaldeo.kategorie)
             {
                 plik = Path + "\\categories" + Company_program_id + ".xml";
             }
@@ -341,7 +341,7 @@ namespace TeldaRia.Extender.Kategori_rejestry_konta
                 v.Condition &= !warunek;
             }
 
-            if (typ == TypyWSaldeo.kategoria)
+            if (typ == TypyWSaldeo.kategorie)
             {
                 Przygotuj_kategorie("", v, xml_categorie);
                 if (xml_categorie.CATEGORIES.Count() > 0)
@@ -388,7 +388,7 @@ namespace TeldaRia.Extender.Kategori_rejestry_konta
             {
                 // The file kind and the "1.11" argument must match the file written above:
                 // categories for kategoria, cechy for a dimension.
-                if (typ == TypyWSaldeo.kategoria)
+                if (typ == TypyWSaldeo.kategorie)
                 {
                     if (Wyslij(plik, Classes.Common.RodzajPliku.categories, Company_program_id, ""))
                     {

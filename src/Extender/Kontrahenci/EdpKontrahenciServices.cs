@@ -426,7 +426,7 @@ namespace TeldaRia.Extender.Kontrahenci
 
                                 if (aktualizowac)
                                 {
-                                    Kontrahent_update();
+                                    Kontrahent_update((Kontrahent)kontrahenci_view.GetFirst(), contraktor);
                                 }
                                 foreach (Row r in kontrahenci_view)
                                 {
@@ -468,7 +468,7 @@ namespace TeldaRia.Extender.Kontrahenci
                                         // found by code. A missing one is created only afterwards.
                                         if (aktualizowac)
                                         {
-                                            Kontrahent_update();
+                                            Kontrahent_update(kontrahent, contraktor);
                                         };
                                         if (kontrahent == null)
                                         {
@@ -484,7 +484,7 @@ namespace TeldaRia.Extender.Kontrahenci
 
                                             if (aktualizowac)
                                             {
-                                                Kontrahent_update();
+                                                Kontrahent_update((Kontrahent)kontrahenci_view.GetFirst(), contraktor);
                                             }
                                             kontrahent = (Kontrahent)kontrahenci_view.GetFirst();
                                         }
@@ -499,7 +499,7 @@ namespace TeldaRia.Extender.Kontrahenci
                                             {
                                                 if (aktualizowac)
                                                 {
-                                                    Kontrahent_update();
+                                                    Kontrahent_update((Kontrahent)kontrahenci_view.GetFirst(), contraktor);
                                                 }
                                                 kontrahent = (Kontrahent)kontrahenci_view.GetFirst();
                                                 if (!kontrahent.Kod.Equals(contraktor.SHORT_NAME))
@@ -537,7 +537,7 @@ namespace TeldaRia.Extender.Kontrahenci
                                         if (aktualizowac)
                                         {
                                             //Skoro istnieje - aktualizuję
-                                            Kontrahent_update();
+                                            Kontrahent_update((Kontrahent)kontrahenci_view.GetFirst(), contraktor);
                                         };
                                         kontrahent = (Kontrahent)kontrahenci_view.GetFirst();
                                     }
@@ -597,6 +597,19 @@ namespace TeldaRia.Extender.Kontrahenci
                 throw new Exception($"W Enovie jest juz kontrahent o kodzie {Tools.Tools.Przypisz_wartosc(contraktor.SHORT_NAME, 20)}.\n" +
                     $"Nie jest on zsynchronizowany z Saldeo. Proszę wysłać kontrahentów następnie powtórzyć import dokumentów");
             }
+            Kontrahent_update(kontrahent, contraktor);
+            Il_nowych_kontrahentow++;
+            return kontrahent;
+        }
+
+        /// <summary>
+        /// Writes the service data of the contractor (name, VAT number, address, status and kind)
+        /// onto the enova365 contractor; the code and the features are left as they are.
+        /// </summary>
+        private void Kontrahent_update(Soneta.CRM.Kontrahent kontrahent, CONTRACTOR_BASE contraktor)
+        {
+            if (kontrahent == null)
+                return;
             kontrahent.Nazwa = Tools.Tools.Przypisz_wartosc(contraktor.FULL_NAME, 240);
             kontrahent.EuVAT = Tools.Tools.Przypisz_wartosc(contraktor.VAT_NUMBER, 16);
 
@@ -660,9 +673,6 @@ namespace TeldaRia.Extender.Kontrahenci
 
                 }
             }
-
-            Il_nowych_kontrahentow++;
-            return kontrahent;
         }
 
 

@@ -5,7 +5,7 @@ using System.Text;
 using System.IO;
 using TeldaRia.Tools;
 using TeldaRia.SaldeoConnect;
-using TeldaRia.Classes.Common;
+using static TeldaRia.Classes.Common;
 using System.Collections.Generic;
 using TeldaRia.Classes.Declaration;
 
@@ -49,7 +49,7 @@ namespace TeldaRia.Extender.Virtual
         /// confirm the client processed it.
         /// </summary>
         internal bool Wyslij(string plik, RodzajPliku rodzaj_pliku,
-                                string firma_id, string wersja_xml, List<ATTACHMENT> zalaczniki)
+                                string firma_id, string wersja_xml = "", List<ATTACHMENT> zalaczniki = null)
         {
             string komenda = "";
             switch (rodzaj_pliku)

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace dalreFen
+{
+    /// <summary>
+    /// A document read from the service; CLASSIFICATION "INVOICE" marks a VAT document.
+    /// </summary>
+    [System.Serializable]
+    [System.Xml.Serialization.XmlType(AnonymousType = true)]
+    public class DOCUMENT : Dok_fv_base
+    {
+        private string cLASSIFICATIONField;
+
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string CLASSIFICATION
+        {
+            get
+            {
+                return this.cLASSIFICATIONField;
+            }
+            set
+            {
+                this.cLASSIFICATIONField = value;
+            }
+        }
+    }
+
+    [System.Serializable]
+    [System.Xml.Serialization.XmlType(AnonymousType = true)]
+    public class DOCUMENT_ITEM
+    {
+    }
+
+    [System.Serializable]
+    [System.Xml.Serialization.XmlType(AnonymousType = true)]
+    public class DIMENSION
+    {
+    }
+
+    [System.Serializable]
+    [System.Xml.Serialization.XmlType(AnonymousType = true)]
+    public class JPK_CODE
+    {
+    }
+
+    [System.Serializable]
+    [System.Xml.Serialization.XmlType(AnonymousType = true)]
+    public class ARTICLE
+    {
+    }
+
+    /// <summary>
+    /// A bank account number of a document, written as the text of its element.
+    /// </summary>
+    [System.Serializable]
+    [System.Xml.Serialization.XmlType(AnonymousType = true)]
+    public class ACCOUNT
+    {
+        private string bANK_ACCOUNTField;
+
+        [System.Xml.Serialization.XmlText]
+        public string BANK_ACCOUNT
+        {
+            get
+            {
+                return this.bANK_ACCOUNTField;
+            }
+            set
+            {
+                this.bANK_ACCOUNTField = value;
+            }
+        }
+    }
+
+    /// <summary>
+    /// One line of the analytical description of a document or a bank operation.
+    /// </summary>
+    [System.Serializable]
+    [System.Xml.Serialization.XmlType(AnonymousType = true)]
+    public class ANALYTICAL_DESC
+    {
+        private string dIMENSION_MAPPINGField;
+
+        private string dIMENSION_NAMEField;
+
+        private string nETTO_ACCOUNTField;
+
+        private string sYMBOLField;
+
+        private string nETTOField;
+
+        private string dESCRIPTIONField;
+
+        private List<FEATURE> fEATURESField;
+
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string DIMENSION_MAPPING
+        {
+            get
+            {
+                return this.dIMENSION_MAPPINGField;
+            }
+            set
+            {
+                this.dIMENSION_MAPPINGField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string DIMENSION_NAME
+        {
+            get
+            {
+                return this.dIMENSION_NAMEField;
+            }
+            set
+            {
+                this.dIMENSION_NAMEField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string NETTO_ACCOUNT
+        {
+            get
+            {
+                return this.nETTO_ACCOUNTField;
+            }
+            set
+            {
+                this.nETTO_ACCOUNTField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string SYMBOL
+        {
+            get
+            {
+                return this.sYMBOLField;
+            }
+            set
+            {
+                this.sYMBOLField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string NETTO
+        {
+            get
+            {
+                return this.nETTOField;
+            }
+            set
+            {
+                this.nETTOField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string DESCRIPTION
+        {
+            get
+            {
+                return this.dESCRIPTIONField;
+            }
+            set
+            {
+                this.dESCRIPTIONField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlArrayItem("FEATURE", typeof(FEATURE))]
+        public List<FEATURE> FEATURES
+        {
+            get
+            {
+                return this.fEATURESField;
+            }
+            set
+            {
+                this.fEATURESField = value;
+            }
+        }
+    }
+}

@@ -55,9 +55,15 @@ namespace TeldaRia.Extender
                     return null;
             }
             LoginExtensions.CheckAddinLicence(Session.Login, DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja, true);
-            
-            
-             
+            return Dzialaj();
+        }
+
+        /// <summary>
+        /// Everything the action does behind its licence line: checks the company data, writes
+        /// the company file, sends it and shows the service's answer.
+        /// </summary>
+        public object Dzialaj()
+        {
             EdpXmlServices xmlServices = new EdpXmlServices(Params.firmaServices.Path);
             try
             {

@@ -48,7 +48,14 @@ namespace TeldaRia.Extender
             LoginExtensions.CheckAddinLicence(Session.Login, DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja, true);
 
             Context.Empty.Clone(Session);
+            return Dzialaj();
+        }
 
+        /// <summary>
+        /// Everything the action does behind its licence line: links the one chosen company.
+        /// </summary>
+        public object Dzialaj()
+        {
             // When the company is already linked, or no candidate company exists, the action
             // returns null. The reason was already put in Params.Info for the window.
             if (Params.Result == SynchronizujFirmeParams.Results.Zsynchronizowana)

@@ -49,5 +49,61 @@ namespace EnovaSaldeo.Tests
                 Assert.False(File.Exists(Path.Combine(baza.Bridge.Store.Folder, SaldeoPulpit.Store.CompaniesFile)));
             }
         }
+
+        static SynchronizujFirmeParams PobierzFirmy(BazaZSaldeo baza) => new SynchronizujFirmeParams(baza.Kontekst());
+
+        [Fact]
+        public void PolaczenieLaczyJednaWybranaFirmeZBaza()
+        {
+            using (var baza = new BazaZSaldeo())
+            {
+                baza.FirmaWSaldeo("77", "PL 526-025-02-74", linked: false);
+                var p = PobierzFirmy(baza);
+                Assert.Single(p.Firmy);
+                p.SelectedCompany = p.Firmy;
+                var msg = (MessageBoxInformation)new SynchronizujFirmeWorker(baza.Kontekst()) { Params = p }.Dzialaj();
+                Assert.True(msg.Type == MessageBoxInformationType.Information, msg.Text);
+                var firma = Firmy(baza).Elements("COMPANY").Single();
+                Assert.Equal(baza.CompanyProgramId, (string)firma.Element("COMPANY_PROGRAM_ID"));
+                Assert.Equal("77", (string)firma.Element("COMPANY_ID"));
+            }
+        }
+
+        [Theory]
+        [InlineData("PL5260250274", true, "Bieżąca firma jest już zsynchronizowana")]
+        [InlineData("PL1234563218", false, "W Saldeo brak niezsynchronizowanych firm o NIP PL5260250274")]
+        public void PolaczenieNieMaCzegoWybrac(string nip, bool linked, string info)
+        {
+            using (var baza = new BazaZSaldeo())
+            {
+                baza.FirmaWSaldeo("77", nip, linked);
+                var p = PobierzFirmy(baza);
+                Assert.StartsWith(info, p.Info);
+                Assert.False(p.IcVisible);
+                Assert.Null(new SynchronizujFirmeWorker(baza.Kontekst()) { Params = p }.Dzialaj());
+            }
+        }
+
+        [Fact]
+        public void PolaczenieWymagaDokladnieJednejFirmyZnanejWSaldeo()
+        {
+            using (var baza = new BazaZSaldeo())
+            {
+                baza.FirmaWSaldeo("77", "PL5260250274", linked: false);
+                baza.FirmaWSaldeo("78", "PL5260250274", linked: false);
+                var p = PobierzFirmy(baza);
+                Assert.Equal(2, p.Firmy.Length);
+                foreach (var wybor in new[] { null, new EnovaSaldeo.Classes.COMPANY[0], p.Firmy })
+                {
+                    p.SelectedCompany = wybor;
+                    var msg = (MessageBoxInformation)new SynchronizujFirmeWorker(baza.Kontekst()) { Params = p }.Dzialaj();
+                    Assert.Equal("Należy wybrać dokładnie jedną firmę do synchronizacji.", msg.Text);
+                }
+                p.SelectedCompany = new[] { new EnovaSaldeo.Classes.COMPANY { COMPANY_ID = "99" } };
+                var blad = (MessageBoxInformation)new SynchronizujFirmeWorker(baza.Kontekst()) { Params = p }.Dzialaj();
+                Assert.Equal("Firmy nie ma w Saldeo lub nie została zsynchronizowana", blad.Text);
+                Assert.All(Firmy(baza).Elements("COMPANY"), f => Assert.Null(f.Element("COMPANY_PROGRAM_ID")));
+            }
+        }
     }
 }

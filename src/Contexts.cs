@@ -64,7 +64,14 @@ namespace TeldaRia
             // reaches the remote lookup.
             session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja, true);
             Context.Empty.Clone(session);
+            Dzialaj();
+        }
 
+        /// <summary>
+        /// Everything the preview does behind its licence line.
+        /// </summary>
+        public void Dzialaj()
+        {
             // The document is looked up in the service by its number and the counterparty's NIP.
             // When the counterparty has no NIP, an empty string is sent in its place.
             string num = dokument.NumerDokumentu;

@@ -9,6 +9,7 @@ using Soneta.Business;
 [assembly: Worker(typeof(TeldaRia.Extender.FirmaWorker), typeof(Login))]
 [assembly: Worker(typeof(TeldaRia.Extender.SynchronizujFirmeWorker), typeof(Login))]
 [assembly: Worker(typeof(TeldaRia.Extender.SynchronizujDokInfoWorker), typeof(Login))]
+[assembly: Worker(typeof(TeldaRia.Extender.EksportTaxInfoWorker), typeof(Login))]
 [assembly: Worker(typeof(TeldaRia.Extender.Kontrahenci.EksportKontrahentowWorker), typeof(Soneta.CRM.Kontrahent))]
 [assembly: Worker(typeof(TeldaRia.Extender.Kontrahenci.EksportKontrahentowBezOknaWorker), typeof(Soneta.CRM.Kontrahent))]
 [assembly: Worker(typeof(TeldaRia.Extender.ImportDokumentowWorker), typeof(Login))]

@@ -25,7 +25,7 @@ namespace EnovaSaldeo.Tests
                              from m in w.WorkerType.GetMethods()
                              where m.IsDefined(typeof(ActionAttribute))
                              select (w.WorkerType, m)).ToList();
-                Assert.Equal(15, akcje.Count);
+                Assert.Equal(16, akcje.Count);
                 foreach (var (typ, metoda) in akcje)
                 {
                     object worker = Activator.CreateInstance(typ, baza.Kontekst());

@@ -140,20 +140,28 @@ namespace TeldaRia.Extender
         }
 
         /// <summary>
-        /// Writes the features of an analytical description line to its new element. The feature
-        /// name is NAME_MAPPING, else CODE (the dimension code the export sent, i.e. the feature
-        /// name), else NAME; the value is VALUE_MAPPING, else VALUE. The value is converted by the
-        /// type of the feature's definition; a reference feature gets the row whose code, as the
+        /// The feature name: NAME_MAPPING, else CODE (the dimension code the export sent, i.e. the
+        /// feature name), else NAME.
+        /// </summary>
+        internal static string Nazwa_cechy(FEATURE cecha)
+        {
+            return !string.IsNullOrEmpty(cecha.NAME_MAPPING) ? cecha.NAME_MAPPING
+                 : !string.IsNullOrEmpty(cecha.CODE) ? cecha.CODE : cecha.NAME;
+        }
+
+        /// <summary>
+        /// Writes the features of an analytical description line to its new element, or of a
+        /// document to its VAT record. The name is Nazwa_cechy; the value is VALUE_MAPPING, else
+        /// VALUE, converted by the type of the feature's definition; a reference feature gets the row whose code, as the
         /// dimension export sends it (the segment of a dictionary element, else the row's text),
         /// equals the value. A feature without a definition, or a value that cannot be converted,
         /// is traced and skipped.
         /// </summary>
-        internal void Dodaj_cechy(System.Collections.Generic.List<FEATURE> cechy, ElementOpisu elem)
+        internal void Dodaj_cechy(System.Collections.Generic.List<FEATURE> cechy, Row elem)
         {
             foreach (FEATURE cecha in cechy)
             {
-                string nazwa = !string.IsNullOrEmpty(cecha.NAME_MAPPING) ? cecha.NAME_MAPPING
-                             : !string.IsNullOrEmpty(cecha.CODE) ? cecha.CODE : cecha.NAME;
+                string nazwa = Nazwa_cechy(cecha);
                 string wartosc = !string.IsNullOrEmpty(cecha.VALUE_MAPPING) ? cecha.VALUE_MAPPING : cecha.VALUE;
 
                 FeatureDefinition fd = elem.Features.Definitions.FirstOrDefault(d => d.Name == nazwa);

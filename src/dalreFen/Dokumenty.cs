@@ -5,12 +5,29 @@ using System.Xml.Serialization;
 namespace dalreFen
 {
     /// <summary>
-    /// A document read from the service; CLASSIFICATION "INVOICE" marks a VAT document.
+    /// The reply to READ_DOCUMENTS_FILE (DOCUMENTS) and to READ_INVOICES_FILE (the four invoice lists).
+    /// </summary>
+    [System.Xml.Serialization.XmlRoot("RESPONSE", Namespace = "", IsNullable = false)]
+    public class RESPONSE_DOCUMENTS : RESPONSE_BASE
+    {
+        [XmlArrayItem("DOCUMENT")] public List<DOCUMENT> DOCUMENTS { get; set; }
+        [XmlArrayItem("INVOICE")] public List<dravevanSaldeoFaktury.INVOICE> INVOICES { get; set; }
+        [XmlArrayItem("PRE_INVOICE")] public List<dravevanSaldeoFaktury.PRE_INVOICE> PRE_INVOICES { get; set; }
+        [XmlArrayItem("CORRECTIVE_INVOICE")] public List<dravevanSaldeoFaktury.CORRECTIVE_INVOICE> CORRECTIVE_INVOICES { get; set; }
+        [XmlArrayItem("CORRECTIVE_PRE_INVOICE")] public List<dravevanSaldeoFaktury.CORRECTIVE_PRE_INVOICE> CORRECTIVE_PRE_INVOICES { get; set; }
+    }
+
+    /// <summary>
+    /// A document read from the service; CLASSIFICATION "INVOICE" marks a VAT document. DOCUMENT_ID
+    /// is the service's id of the document.
     /// </summary>
     [System.Serializable]
     [System.Xml.Serialization.XmlType(AnonymousType = true)]
     public class DOCUMENT : Dok_fv_base
     {
+        public string DOCUMENT_ID { get; set; }
+        public string RECEIVE_DATE { get; set; }
+
         private string cLASSIFICATIONField;
 
         [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]

@@ -5,94 +5,36 @@ using System.Xml.Serialization;
 namespace dravevanSaldeoFaktury
 {
     /// <summary>
-    /// A sales invoice read from the service; IS_NO_VAT "false" marks a VAT invoice.
+    /// A sales invoice of any kind read from the service; IS_NO_VAT "false" marks a VAT invoice.
+    /// INVOICE_ID is the service's id of the invoice.
     /// </summary>
-    [System.Serializable]
-    [System.Xml.Serialization.XmlType(AnonymousType = true)]
-    public class INVOICE : dalreFen.Dok_fv_base
+    public abstract class INVOICE_BASE : dalreFen.Dok_fv_base
     {
-        private string iS_NO_VATField;
-
-        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        public string IS_NO_VAT
-        {
-            get
-            {
-                return this.iS_NO_VATField;
-            }
-            set
-            {
-                this.iS_NO_VATField = value;
-            }
-        }
+        public string INVOICE_ID { get; set; }
+        public string IS_NO_VAT { get; set; }
     }
 
     /// <summary>
-    /// An advance invoice read from the service; IS_NO_VAT "false" marks a VAT invoice.
+    /// A sales invoice.
     /// </summary>
-    [System.Serializable]
     [System.Xml.Serialization.XmlType(AnonymousType = true)]
-    public class PRE_INVOICE : dalreFen.Dok_fv_base
-    {
-        private string iS_NO_VATField;
-
-        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        public string IS_NO_VAT
-        {
-            get
-            {
-                return this.iS_NO_VATField;
-            }
-            set
-            {
-                this.iS_NO_VATField = value;
-            }
-        }
-    }
+    public class INVOICE : INVOICE_BASE { }
 
     /// <summary>
-    /// A corrective invoice read from the service; IS_NO_VAT "false" marks a VAT invoice.
+    /// An advance invoice.
     /// </summary>
-    [System.Serializable]
     [System.Xml.Serialization.XmlType(AnonymousType = true)]
-    public class CORRECTIVE_INVOICE : dalreFen.Dok_fv_base
-    {
-        private string iS_NO_VATField;
-
-        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        public string IS_NO_VAT
-        {
-            get
-            {
-                return this.iS_NO_VATField;
-            }
-            set
-            {
-                this.iS_NO_VATField = value;
-            }
-        }
-    }
+    public class PRE_INVOICE : INVOICE_BASE { }
 
     /// <summary>
-    /// A corrective advance invoice read from the service; IS_NO_VAT "false" marks a VAT invoice.
+    /// A corrective invoice.
     /// </summary>
-    [System.Serializable]
     [System.Xml.Serialization.XmlType(AnonymousType = true)]
-    public class CORRECTIVE_PRE_INVOICE : dalreFen.Dok_fv_base
-    {
-        private string iS_NO_VATField;
+    public class CORRECTIVE_INVOICE : INVOICE_BASE { }
 
-        [System.Xml.Serialization.XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        public string IS_NO_VAT
-        {
-            get
-            {
-                return this.iS_NO_VATField;
-            }
-            set
-            {
-                this.iS_NO_VATField = value;
-            }
-        }
-    }
+    /// <summary>
+    /// A corrective advance invoice.
+    /// </summary>
+    [System.Xml.Serialization.XmlType(AnonymousType = true)]
+    public class CORRECTIVE_PRE_INVOICE : INVOICE_BASE { }
 }

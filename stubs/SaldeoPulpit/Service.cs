@@ -7,6 +7,7 @@
 //   6201  the COMPANY_PROGRAM_ID is linked to no company (or SEND_MERGE_COMPANIES_FILE names an
 //         unknown COMPANY_ID)
 //   6002  a link would clash: the program id or the company is already linked elsewhere
+//   4000  the request asks for an API version newer than the service offers (Store.ServiceFile)
 //   4001  bad request: the request file is missing or is not XML, or the command is unknown
 //   4002  the request failed validation (details in ERRORS)
 //   5000  anything unexpected inside the stand-in
@@ -55,6 +56,11 @@ namespace SaldeoPulpit
             string version = r.Get("version") ?? "";
             try
             {
+                string offered = Xml.Val(Store.Load(Path.Combine(store.Folder, Store.ServiceFile), "SERVICE").Root, "API_VERSION");
+                if (Version.TryParse(version, out Version asked) && Version.TryParse(offered, out Version newest) && asked > newest)
+                {
+                    throw new Failure("4000", string.Format("API version {0} is not supported, the newest is {1}", version, offered));
+                }
                 switch (r.Command)
                 {
                     case "SEND_COMPANY_FILE": return AddCompanies(r, operation, version);

@@ -8,6 +8,9 @@
 //                                         A company without COMPANY_PROGRAM_ID is not linked to any program.
 //                                         A user or a test may add companies here (for example one made
 //                                         "in the service", to be linked later).
+//   <store>/service.xml                   SERVICE{API_VERSION}: the newest API version the service offers; a
+//                                         command asking for a newer version gets ERROR_CODE 4000 (no file:
+//                                         every version is offered).
 //   <store>/searches.xml                  SEARCHES/SEARCH{DATE, NUMBER, NIP, FOUND, DOCUMENTS/...}: every
 //                                         SEARCH_NUMBER received and the documents it found ("printed").
 //   <store>/company<COMPANY_ID>/          one folder per company (Store.CompanyFolder / FolderOfCompany):
@@ -50,6 +53,7 @@ namespace SaldeoPulpit
     {
         public const string CompaniesFile = "companies.xml";
         public const string SearchesFile = "searches.xml";
+        public const string ServiceFile = "service.xml";
         public const string ContractorsFile = "contractors.xml";
         public const string CategoriesFile = "categories.xml";
         public const string RegistersFile = "registers.xml";

@@ -35,12 +35,18 @@ namespace Soneta.Kasa
         public string Opis { get => Get("Opis", ""); set => Set("Opis", value); }
     }
 
-    // A payment of a declaration (its deadline is Termin).
+    // A payment of a declaration or of a VAT record (its deadline is Termin).
     public class Platnosc : Row
     {
         public Platnosc(Soneta.Deklaracje.Deklaracja deklaracja) => Fields["Deklaracja"] = deklaracja;
+        public Platnosc(Soneta.EwidencjaVat.HandlowyEwidencja ewidencja) => Fields["Ewidencja"] = ewidencja;
 
         internal Soneta.Deklaracje.Deklaracja Deklaracja => Get<Soneta.Deklaracje.Deklaracja>("Deklaracja");
+        internal Soneta.EwidencjaVat.HandlowyEwidencja Ewidencja => Get<Soneta.EwidencjaVat.HandlowyEwidencja>("Ewidencja");
+
+        public Currency Kwota { get => Get<Currency>("Kwota"); set => Set("Kwota", value); }
+        public SposobZaplaty SposobZaplaty { get => Get<SposobZaplaty>("SposobZaplaty"); set => Set("SposobZaplaty", value); }
+        public RachunekBankowyPodmiotu Rachunek { get => Get<RachunekBankowyPodmiotu>("Rachunek"); set => Set("Rachunek", value); }
 
         public Date Termin { get => Get<Date>("Termin"); set => Set("Termin", value); }
     }

@@ -20,7 +20,7 @@ namespace Soneta.Types
         internal int Month => value.Month;
 
         public Date AddMonths(int months) => new Date(value.AddMonths(months));
-        internal Date AddDays(int days) => new Date(value.AddDays(days));
+        public Date AddDays(int days) => new Date(value.AddDays(days));
         public Date FirstDayMonth() => new Date(value.Year, value.Month, 1);
 
         public string ToString(string format) => value.ToString(format);

@@ -265,6 +265,87 @@ namespace TeldaRia.Extender
             }
         }
 
+        /// <summary>
+        /// Sends the read request of this kind and returns the service's reply, or null when the
+        /// request could not be sent (Status przerwana). A reply that cannot be read or is not OK
+        /// is logged and throws.
+        /// </summary>
+        internal T Odczytaj<T>(Classes.Common.RodzajPliku rodzaj, string wersjaApi) where T : RESPONSE_BASE
+        {
+            string nazwa = rodzaj + Company_program_id;
+            string plik = Path + "\\" + nazwa + ".xml";
+            if (!Wyslij(plik, rodzaj, Company_program_id, wersjaApi))
+            {
+                Status.Code = StatusCode.przerwana;
+                return null;
+            }
+            Tools.Tools.Czekaj(Sek);
+            string odpowiedz = null;
+            xmlServices.Read_only_log(Path, nazwa, ref odpowiedz);
+            T r = null;
+            try
+            {
+                using (var sr = new System.IO.StreamReader(odpowiedz))
+                    r = (T)new System.Xml.Serialization.XmlSerializer(typeof(T)).Deserialize(sr);
+            }
+            catch (Exception e)
+            {
+                Tools.Tools.WriteExceptionInLogs(e, "Odczyt odpowiedzi " + odpowiedz);
+            }
+            if (r == null || r.STATUS != "OK")
+            {
+                // ERROR_CODE 4000 gives the version message; other error replies give the texts of
+                // the generic reply reader.
+                xmlServices.Odczyt_blednego_xml(wersjaApi, odpowiedz);
+                xmlServices.Read_log(plik, rodzaj);
+                throw new Exception("Wystąpił nieznany błąd");
+            }
+            return r;
+        }
+
+        /// <summary>
+        /// The full contractor records of the reply (CONTRACTORS), with each item's own contractor
+        /// added when it is not there, synchronized with the ERP's contractors.
+        /// </summary>
+        internal System.Collections.Generic.List<CONTRACTOR_BASE> Synchronizuj_kontrahentow(RESPONSE_BASE r, System.Collections.Generic.IEnumerable<CONTRACTOR_BASE> wlasni, bool kod_generuje_enova)
+        {
+            var kontrahenci = new System.Collections.Generic.List<CONTRACTOR_BASE>(r.CONTRACTORS ?? new System.Collections.Generic.List<CONTRACTOR>());
+            foreach (CONTRACTOR_BASE c in wlasni)
+                if (c != null && !kontrahenci.Any(k => k.CONTRACTOR_ID == c.CONTRACTOR_ID))
+                    kontrahenci.Add(c);
+            KontrahenciServices.Synchronizacja_kontrahentow(kontrahenci, false, kod_generuje_enova);
+            return kontrahenci;
+        }
+
+        /// <summary>
+        /// The ERP contractor of an item's contractor c, after Synchronizuj_kontrahentow; the
+        /// incidental one when c is null. Throws when it is not found; co names the item.
+        /// </summary>
+        internal Soneta.CRM.Kontrahent Ustal_kontrahenta(CONTRACTOR_BASE c, Soneta.CRM.CRMModule crm, System.Collections.Generic.List<CONTRACTOR_BASE> kontrahenci, string co)
+        {
+            if (c == null)
+                return crm.Kontrahenci.WgKodu["!INCYDENTALNY"];
+            CONTRACTOR_BASE saldeo = kontrahenci.First(x => x.CONTRACTOR_ID == c.CONTRACTOR_ID);
+            string info = "";
+            Soneta.CRM.Kontrahent k = KontrahenciServices.UstalKontrahenta(c, crm, ref saldeo, ref info);
+            if (k == null)
+                throw new Exception(string.Format("Nie ustalono kontrahenta {0} {1}.", c.FULL_NAME, co));
+            return k;
+        }
+
+        internal static decimal Liczba(string s, decimal def)
+        {
+            return string.IsNullOrEmpty(s) ? def : decimal.Parse(s.Replace(",", "."), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The first date given (cut to 10 characters).
+        /// </summary>
+        internal static Date Data(params string[] daty)
+        {
+            return Tools.Tools.Data(Tools.Tools.Ustaw_wartosc_pola(10, daty));
+        }
+
         internal double UstalWersje(string p)
         {
             // Both separators are mapped to the culture's separator, e.g. "10.2" parses as 10.2 in

@@ -51,34 +51,9 @@ namespace TeldaRia.Extender
         internal void ImportDokumentow(Classes.DokParam dpar, string wersjaApi, TypImportu typ)
         {
             Common.RodzajPliku rodzaj = typ == TypImportu.faktury ? Common.RodzajPliku.faktury : Common.RodzajPliku.dokumenty;
-            string nazwa = rodzaj + Company_program_id;
-            string plik = Path + "\\" + nazwa + ".xml";
-            if (!Wyslij(plik, rodzaj, Company_program_id, wersjaApi))
-            {
-                Status.Code = StatusCode.przerwana;
+            RESPONSE_DOCUMENTS r = Odczytaj<RESPONSE_DOCUMENTS>(rodzaj, wersjaApi);
+            if (r == null)
                 return;
-            }
-            Tools.Tools.Czekaj(Sek);
-            string odpowiedz = null;
-            xmlServices.Read_only_log(Path, nazwa, ref odpowiedz);
-            RESPONSE_DOCUMENTS r = null;
-            try
-            {
-                using (var sr = new StreamReader(odpowiedz))
-                    r = (RESPONSE_DOCUMENTS)new XmlSerializer(typeof(RESPONSE_DOCUMENTS)).Deserialize(sr);
-            }
-            catch (Exception e)
-            {
-                Tools.Tools.WriteExceptionInLogs(e, "Odczyt odpowiedzi " + odpowiedz);
-            }
-            if (r == null || r.STATUS != "OK")
-            {
-                // ERROR_CODE 4000 gives the version message; other error replies give the texts of
-                // the generic reply reader.
-                xmlServices.Odczyt_blednego_xml(wersjaApi, odpowiedz);
-                xmlServices.Read_log(plik, rodzaj);
-                throw new Exception("Wystąpił nieznany błąd");
-            }
             List<Dok_fv_base> dokumenty = typ == TypImportu.faktury
                 ? Lista(r.INVOICES).Concat(Lista(r.PRE_INVOICES)).Concat(Lista(r.CORRECTIVE_INVOICES)).Concat(Lista(r.CORRECTIVE_PRE_INVOICES)).ToList()
                 : Lista(r.DOCUMENTS).ToList();
@@ -86,13 +61,7 @@ namespace TeldaRia.Extender
                 Policz(d, null);
             if (dokumenty.Count > 0)
             {
-                // The full contractor records come in CONTRACTORS; a document's own CONTRACTOR is
-                // added when it is not there.
-                var kontrahenci = new List<CONTRACTOR_BASE>(r.CONTRACTORS ?? new List<CONTRACTOR>());
-                foreach (Dok_fv_base d in dokumenty)
-                    if (d.CONTRACTOR != null && !kontrahenci.Any(k => k.CONTRACTOR_ID == d.CONTRACTOR.CONTRACTOR_ID))
-                        kontrahenci.Add(d.CONTRACTOR);
-                KontrahenciServices.Synchronizacja_kontrahentow(kontrahenci, false, dpar.Kod_generuje_enova);
+                List<CONTRACTOR_BASE> kontrahenci = Synchronizuj_kontrahentow(r, dokumenty.Select(d => d.CONTRACTOR), dpar.Kod_generuje_enova);
                 AddFeatures(new[] { CechaId }.Concat(dokumenty.Where(d => d.PROGRAM_PARAMETERS?.DOCUMENT_FEATURES != null)
                     .SelectMany(d => d.PROGRAM_PARAMETERS.DOCUMENT_FEATURES).Select(Nazwa_cechy)).Distinct().ToArray(), typeof(string), "DokEwidencja", session, false, false);
 
@@ -134,16 +103,6 @@ namespace TeldaRia.Extender
             return (IEnumerable<Dok_fv_base>)l ?? new List<Dok_fv_base>();
         }
 
-        private static decimal Liczba(string s, decimal def)
-        {
-            return string.IsNullOrEmpty(s) ? def : decimal.Parse(s.Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture);
-        }
-
-        private static Date Data(params string[] daty)
-        {
-            return Tools.Tools.Data(Tools.Tools.Ustaw_wartosc_pola(10, daty));
-        }
-
         /// <summary>
         /// Counts a document received (ew null) or imported as ew. A purchase document from a
         /// contractor outside Poland counts as an import document.
@@ -182,15 +141,7 @@ namespace TeldaRia.Extender
             if (def == null)
                 throw new Exception(string.Format("Brak rejestru {0} dokumentu {1}. Proszę wysłać rejestry do Saldeo.", d.REGISTRY, d.NUMBER));
 
-            Kontrahent k = crm.Kontrahenci.WgKodu["!INCYDENTALNY"];
-            if (d.CONTRACTOR != null)
-            {
-                CONTRACTOR_BASE saldeo = kontrahenci.First(x => x.CONTRACTOR_ID == d.CONTRACTOR.CONTRACTOR_ID);
-                string info = "";
-                k = KontrahenciServices.UstalKontrahenta(d.CONTRACTOR, crm, ref saldeo, ref info);
-                if (k == null)
-                    throw new Exception(string.Format("Nie ustalono kontrahenta {0} dokumentu {1}.", d.CONTRACTOR.FULL_NAME, d.NUMBER));
-            }
+            Kontrahent k = Ustal_kontrahenta(d.CONTRACTOR, crm, kontrahenci, "dokumentu " + d.NUMBER);
 
             HandlowyEwidencja ew = def.Typ == TypDokumentu.ZakupEwidencja ? (HandlowyEwidencja)new ZakupEwidencja() : new SprzedazEwidencja();
             core.DokEwidencja.AddRow(ew);
@@ -258,9 +209,29 @@ namespace TeldaRia.Extender
             return ew;
         }
 
+        /// <summary>
+        /// Sends the service, in one file, the numbers of the VAT records with a register date in
+        /// the range that were imported from it (found by CechaId), and returns its answer. Built
+        /// with the (session, sek) constructor, it reads no DokParam and no contractors.
+        /// </summary>
         internal string SynchronizacjaDokInfo(Date od, Date @do)
         {
-            throw new NotImplementedException();
+            var xml = new ROOT_DOCUMENT_SYNC();
+            var okres = new FromTo(od, @do);
+            foreach (HandlowyEwidencja ew in CoreModule.GetInstance(session).DokEwidencja.OfType<HandlowyEwidencja>())
+            {
+                string id = ew.Features[CechaId] as string;
+                if (!string.IsNullOrEmpty(id) && okres.Contains(ew.DataEwidencji))
+                    xml.DOCUMENT_SYNCS.Add(new DOCUMENT_SYNC { SALDEO_ID = id, DOCUMENT_NUMBER = ew.NumerDokumentu, GUID = ew.Guid.ToString() });
+            }
+            if (xml.DOCUMENT_SYNCS.Count == 0)
+                throw new Exception("Brak dokumentów do wysłania");
+            string plik = Path + "\\document_sync" + Company_program_id + ".xml";
+            xmlServices.Create_xml(plik, xml);
+            if (!Wyslij(plik, Common.RodzajPliku.document_sync, Company_program_id))
+                return "Operacja przerwana";
+            Tools.Tools.Czekaj(Sek);
+            return xmlServices.Read_log(plik, Common.RodzajPliku.document_sync);
         }
     }
 }

@@ -126,7 +126,7 @@ namespace TeldaRia.Extender
                 if (importDoc)
                     wynikInfo += dokServices.Status.Wynik_dokumenty;
                 if (importFv)
-                    wynikInfo += dokServices.Status.Wynik_faktury;
+                    wynikInfo += dokServices.Status.Wynik_faktury + "\n";
                 if (importWB)
                     wynikInfo += wbServices.Status.Wynik_wb;
 

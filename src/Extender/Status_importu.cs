@@ -73,7 +73,7 @@ namespace TeldaRia.Extender
             {
                 if (Il_Dok_pobranych_saldeo < 1)
                 {//gdy nie ma żadnego dokumentu do zaimportowania
-                    return "Brak dokumentów do zaimportowania";
+                    return "Brak dokumentów do zaimportowania\n";
                 }
                 else
                 {

@@ -18,6 +18,26 @@ namespace dalreFen
     }
 
     /// <summary>
+    /// The file of SEND_MERGE_DOCUMENT_SYNC_FILE: the numbers the ERP gave documents imported from the service.
+    /// </summary>
+    [System.Xml.Serialization.XmlRoot("ROOT", Namespace = "", IsNullable = false)]
+    public class ROOT_DOCUMENT_SYNC
+    {
+        [XmlArrayItem("DOCUMENT_SYNC")] public List<DOCUMENT_SYNC> DOCUMENT_SYNCS { get; set; } = new List<DOCUMENT_SYNC>();
+    }
+
+    /// <summary>
+    /// One document: SALDEO_ID is the service's id of it, DOCUMENT_NUMBER its number in the ERP and
+    /// GUID the id of its VAT record.
+    /// </summary>
+    public class DOCUMENT_SYNC
+    {
+        public string SALDEO_ID { get; set; }
+        public string DOCUMENT_NUMBER { get; set; }
+        public string GUID { get; set; }
+    }
+
+    /// <summary>
     /// A document read from the service; CLASSIFICATION "INVOICE" marks a VAT document. DOCUMENT_ID
     /// is the service's id of the document.
     /// </summary>

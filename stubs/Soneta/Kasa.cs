@@ -1,6 +1,7 @@
 // Stand-in for the ERP host's API (not the real host): the cash module (payment methods, payments,
-// contractors' bank accounts).
+// bank operations, contractors' bank accounts).
 using System;
+using System.Linq;
 using Soneta.Business;
 using Soneta.Types;
 
@@ -30,8 +31,24 @@ namespace Soneta.Kasa
         public bool Blokada { get => Get<bool>("Blokada"); set => Set("Blokada", value); }
     }
 
+    public enum KierunekPlatnosci
+    {
+        Przychod,
+        Rozchod
+    }
+
+    // An operation (receipt or payment) in a bank report.
     public class Zaplata : Row
     {
+        public Zaplata(Soneta.WBankowy.RaportBankowy raport) => Fields["Raport"] = raport;
+
+        public Soneta.WBankowy.RaportBankowy Raport => Get<Soneta.WBankowy.RaportBankowy>("Raport");
+        public KierunekPlatnosci Kierunek { get => Get<KierunekPlatnosci>("Kierunek"); set => Set("Kierunek", value); }
+        public Date Data { get => Get<Date>("Data"); set => Set("Data", value); }
+        public Currency Kwota { get => Get<Currency>("Kwota"); set => Set("Kwota", value); }
+        public decimal Kurs { get => Get<decimal>("Kurs"); set => Set("Kurs", value); }
+        public Soneta.Waluty.TabelaKursowa TabelaKursowa { get => Get<Soneta.Waluty.TabelaKursowa>("TabelaKursowa"); set => Set("TabelaKursowa", value); }
+        public Soneta.Core.IPodmiot Podmiot { get => Get<Soneta.Core.IPodmiot>("Podmiot"); set => Set("Podmiot", value); }
         public string Opis { get => Get("Opis", ""); set => Set("Opis", value); }
     }
 
@@ -49,6 +66,10 @@ namespace Soneta.Kasa
         public RachunekBankowyPodmiotu Rachunek { get => Get<RachunekBankowyPodmiotu>("Rachunek"); set => Set("Rachunek", value); }
 
         public Date Termin { get => Get<Date>("Termin"); set => Set("Termin", value); }
+
+        // The amount not yet settled by bank operations.
+        public Currency DoRozliczenia => new Currency(Kwota.Value - (Session == null ? 0 : Session.Rows("Rozliczenia")
+            .Cast<Soneta.WBankowy.Rozliczenie>().Where(r => r.Platnosc == this).Sum(r => r.Kwota.Value)), Kwota.Symbol);
     }
 
     public class RachunekBankowyPodmiotu : Row

@@ -28,5 +28,4 @@ namespace Soneta.KadryPlace.Functions { public static class KadryPlaceFunctionsN
 namespace Soneta.Kolportaz { public static class KolportazNamespace { } }
 namespace Soneta.Price { public static class PriceNamespace { } }
 namespace Soneta.Towary { public static class TowaryNamespace { } }
-namespace Soneta.WBankowy { public static class WBankowyNamespace { } }
 namespace Soneta.Zadania.Licence { public static class ZadaniaLicenceNamespace { } }

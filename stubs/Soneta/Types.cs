@@ -81,6 +81,7 @@ namespace Soneta.Types
         public bool IsOneMonth => From == From.FirstDayMonth() && To == new YearMonth(From).LastDay;
 
         public bool Contains(YearMonth ym) => From.Value <= ym.LastDay.Value && To.Value >= ym.FirstDay.Value;
+        public bool Contains(Date d) => From.Value <= d.Value && d.Value <= To.Value;
 
         public override string ToString() => From + ".." + To;
     }

@@ -133,9 +133,13 @@ namespace EnovaSaldeo.Tests
                     ImportowacObrazyDok = p.ImportowacObrazyDok, Url = p.Url, TerminWgUmowy = p.TerninPlatWgUmowy, IloscDniTermPlat = p.IloscDniTermPlat,
                     DataEwidencjiTyp = p.DataEwidencjiTyp, BezPlatnosci = p.BezPlatnosci, RachunkiBankowe = p.RachunkiBankowe
                 };
-                // Bank statements are issue 7: EdpWbServices.ImportWyciagow still throws, after the
-                // documents and invoices are imported. Once it is written, assert the report here.
-                Assert.Throws<NotImplementedException>(() => new Import(cx).StartImport(cx, cx.Session, TypImportu.wszystko, dp));
+                // Documents, invoices and (none held) bank statements, one part after another.
+                Assert.Equal("Import zakończony. Szczególy w logu\nIlość dokumentów wysłanych z Saldeo:1\nIlość zaimportowanych dokumentów sprzedaży:0\n"
+                    + "Ilość zaimportowanych dokumentów zakupu:1\nIlość zaimportowanych dokumentów importowych :0\nIlość faktur wysłanych z Saldeo: 1\n"
+                    + "Ilość zaimportowanych faktur sprzedaży: 1\nIlość faktur zaliczkowch wysłanych z Saldeo: 0\nIlość zaimportowanych faktur zaliczkowych: 0\n"
+                    + "Ilość faktur korygujących wysłanych z Saldeo: 0\nIlość zaimportowanych faktur korygujących: 0\nILość korekt zaliczek wysłanych z Saldeo: 0\n"
+                    + "Ilość zaimportowanych korekt zaliczek: 0\nBrak transakci bankowych do zaimportowania",
+                    new Import(cx).StartImport(cx, cx.Session, TypImportu.wszystko, dp).Text);
                 Assert.Equal(new[] { "FV/7", "FV/8" }, Ewidencje(b).Select(e => e.NumerDokumentu).OrderBy(n => n));
                 Assert.All(Ewidencje(b), e => Assert.Equal(StanEwidencji.Wprowadzony, e.Stan));
             }

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using Soneta.Business;
 using Soneta.Core;
 using Soneta.CRM;

@@ -1,4 +1,4 @@
-using EnovaSaldeo.classes;
+using EnovaSaldeo.Classes;
 using TeldaRia.Extender.Virtual;
 using TeldaRia.SaldeoConnect;
 using TeldaRia.Tools;

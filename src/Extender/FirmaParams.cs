@@ -1,4 +1,4 @@
-using EnovaSaldeo.classes;
+using EnovaSaldeo.Classes;
 using TeldaRia.Classes;
 using TeldaRia.Extender.Firma;
 using TeldaRia.Tools;

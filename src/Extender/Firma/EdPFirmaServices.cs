@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using EnovaSaldeo.classes;
+using EnovaSaldeo.Classes;
 using Soneta.Business;
 
 using TeldaRia.Tools;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-namespace EnovaSaldeo.classes
+namespace EnovaSaldeo.Classes
 {
     /// <summary>
     /// The company file: one company to register, or one link of this program's company to a

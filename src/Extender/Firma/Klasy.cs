@@ -36,6 +36,15 @@ namespace EnovaSaldeo.Classes
         }
     }
 
+    /// <summary>
+    /// The service's list of companies (companies-response.xml): the same list under the root
+    /// RESPONSE.
+    /// </summary>
+    [System.Xml.Serialization.XmlRoot("RESPONSE", Namespace = "", IsNullable = false)]
+    public class RESPONSE : ROOT
+    {
+    }
+
     [System.Serializable]
     [System.Xml.Serialization.XmlType(AnonymousType = true)]
     public partial class COMPANY

@@ -151,6 +151,8 @@ namespace TeldaRia.Tools
         {
             CoreModule c = CoreModule.GetInstance(session);
             // The ID joins the database GUID and the company NIP with "_N_".
+            if (string.IsNullOrEmpty(c.Config.Firma.Pieczątka.NIP))
+                return "Firma ma nie uzupełniony numer NIP.";
             return session.DatabaseGuid.ToString() + "_N_" + c.Config.Firma.Pieczątka.NIP;
         }
     }

@@ -50,6 +50,20 @@ namespace EnovaSaldeo.Tests
             }
         }
 
+        [Fact]
+        public void BrakNipuKonczyRejestracjePrzedWyslaniem()
+        {
+            using (var baza = new BazaZSaldeo(nip: ""))
+            {
+                var log = new StringWriter();
+                baza.Bridge.Log = log;
+                Context cx = baza.Kontekst(false);
+                var e = Assert.Throws<System.Exception>(() => new FirmaParams(cx));
+                Assert.Equal("Firma ma nie uzupełniony numer NIP.", e.Message);
+                Assert.Equal("", log.ToString());
+            }
+        }
+
         static SynchronizujFirmeParams PobierzFirmy(BazaZSaldeo baza) => new SynchronizujFirmeParams(baza.Kontekst());
 
         [Fact]

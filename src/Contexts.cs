@@ -58,6 +58,7 @@ namespace TeldaRia
         /// export worker instead reads its own value from the context.
         /// </summary>
         readonly int sek = 3;
+        [Action("/&SaldeoSMART/&Podgląd dokumentu saldeo", Mode = ActionMode.SingleSession, Target = ActionTarget.ToolbarWithText)]
         public void start()
         {
             // The licence check comes before any service call, so an unlicensed login never

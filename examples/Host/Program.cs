@@ -54,7 +54,9 @@ if (chosen.worker == null)
 using (Session session = login.CreateSession((chosen.action.Mode & ActionMode.ReadOnlySession) != 0, false))
 {
     Context context = Context.Empty.Clone(session);
-    object worker = Activator.CreateInstance(chosen.worker, context);
+    object worker = chosen.worker.GetConstructor(new[] { typeof(Context) }) != null
+        ? Activator.CreateInstance(chosen.worker, context)
+        : Activator.CreateInstance(chosen.worker);
     foreach (PropertyInfo p in chosen.worker.GetProperties().Where(p => p.IsDefined(typeof(ContextAttribute))))
     {
         if (p.PropertyType == typeof(Session))

@@ -25,14 +25,15 @@ namespace EnovaSaldeo.Tests
                              from m in w.WorkerType.GetMethods()
                              where m.IsDefined(typeof(ActionAttribute))
                              select (w.WorkerType, m)).ToList();
-                Assert.Equal(16, akcje.Count);
+                Assert.Equal(17, akcje.Count);
                 foreach (var (typ, metoda) in akcje)
                 {
-                    object worker = Activator.CreateInstance(typ, baza.Kontekst());
+                    Context cx = baza.Kontekst();
+                    object worker = typ.GetConstructor(new[] { typeof(Context) }) != null ? Activator.CreateInstance(typ, cx) : Activator.CreateInstance(typ);
                     // The host fills the [Context] parameters before the action runs; here they are
-                    // left unbuilt, so nothing but the action itself runs.
+                    // left unbuilt but the session, so nothing but the action itself runs.
                     foreach (var p in typ.GetProperties().Where(p => p.IsDefined(typeof(ContextAttribute)) && !p.PropertyType.IsAbstract))
-                        p.SetValue(worker, RuntimeHelpers.GetUninitializedObject(p.PropertyType));
+                        p.SetValue(worker, p.PropertyType == typeof(Session) ? cx.Session : RuntimeHelpers.GetUninitializedObject(p.PropertyType));
                     var e = Assert.Throws<TargetInvocationException>(() => metoda.Invoke(worker, null));
                     Assert.Contains("Brak licencji", e.InnerException.Message);
                 }

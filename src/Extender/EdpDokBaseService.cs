@@ -304,15 +304,15 @@ namespace TeldaRia.Extender
         }
 
         /// <summary>
-        /// The full contractor records of the reply (CONTRACTORS), with each item's own contractor
-        /// added when it is not there, synchronized with the ERP's contractors.
+        /// The contractors the items name (wlasni), each as the reply's full record (CONTRACTORS)
+        /// with its CONTRACTOR_ID or else as the item has it, synchronized with the ERP's contractors.
         /// </summary>
         internal System.Collections.Generic.List<CONTRACTOR_BASE> Synchronizuj_kontrahentow(RESPONSE_BASE r, System.Collections.Generic.IEnumerable<CONTRACTOR_BASE> wlasni, bool kod_generuje_enova)
         {
-            var kontrahenci = new System.Collections.Generic.List<CONTRACTOR_BASE>(r.CONTRACTORS ?? new System.Collections.Generic.List<CONTRACTOR>());
+            var kontrahenci = new System.Collections.Generic.List<CONTRACTOR_BASE>();
             foreach (CONTRACTOR_BASE c in wlasni)
                 if (c != null && !kontrahenci.Any(k => k.CONTRACTOR_ID == c.CONTRACTOR_ID))
-                    kontrahenci.Add(c);
+                    kontrahenci.Add(r.CONTRACTORS?.FirstOrDefault(k => k.CONTRACTOR_ID == c.CONTRACTOR_ID) ?? c);
             KontrahenciServices.Synchronizacja_kontrahentow(kontrahenci, false, kod_generuje_enova);
             return kontrahenci;
         }

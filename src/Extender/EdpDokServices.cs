@@ -58,13 +58,16 @@ namespace TeldaRia.Extender
                 Policz(d, null);
             if (dokumenty.Count > 0)
             {
-                List<CONTRACTOR_BASE> kontrahenci = Synchronizuj_kontrahentow(r, dokumenty.Select(d => d.CONTRACTOR), dpar.Kod_generuje_enova);
+                // Only the contractors of the documents not imported before.
+                CoreModule core = CoreModule.GetInstance(session);
+                List<CONTRACTOR_BASE> kontrahenci = Synchronizuj_kontrahentow(r, dokumenty.Where(d => string.IsNullOrEmpty(Id(d))
+                    || !core.DokEwidencja.Any(e => Id(d).Equals(e.Features[CechaId]))).Select(d => d.CONTRACTOR), dpar.Kod_generuje_enova);
                 AddFeatures(new[] { CechaId }.Concat(dokumenty.Where(d => d.PROGRAM_PARAMETERS?.DOCUMENT_FEATURES != null)
                     .SelectMany(d => d.PROGRAM_PARAMETERS.DOCUMENT_FEATURES).Select(Nazwa_cechy)).Distinct().ToArray(), typeof(string), "DokEwidencja", session, false, false);
 
                 foreach (Dok_fv_base d in dokumenty)
                 {
-                    string id = d is DOCUMENT ? ((DOCUMENT)d).DOCUMENT_ID : ((INVOICE_BASE)d).INVOICE_ID;
+                    string id = Id(d);
                     try
                     {
                         using (Session s = session.Login.CreateSession(false, false))
@@ -93,6 +96,11 @@ namespace TeldaRia.Extender
             }
             if (Status.Code == StatusCode.brak)
                 Status.Code = StatusCode.sukces;
+        }
+
+        private static string Id(Dok_fv_base d)
+        {
+            return d is DOCUMENT ? ((DOCUMENT)d).DOCUMENT_ID : ((INVOICE_BASE)d).INVOICE_ID;
         }
 
         private static IEnumerable<Dok_fv_base> Lista<T>(List<T> l) where T : Dok_fv_base

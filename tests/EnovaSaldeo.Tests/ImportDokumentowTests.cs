@@ -73,12 +73,14 @@ namespace EnovaSaldeo.Tests
             string zak = Dok("DOCUMENT", "501", "ZAK", "<PAYMENT_DATE>2024-03-19</PAYMENT_DATE><PROGRAM_PARAMETERS><ACCOUNTING_PAYMENT_TYPE_NAME>Przelew</ACCOUNTING_PAYMENT_TYPE_NAME>"
                 + "<DOCUMENT_FEATURES><FEATURE><CODE>Projekt</CODE><VALUE>P1</VALUE></FEATURE></DOCUMENT_FEATURES></PROGRAM_PARAMETERS>"
                 + "<BANK_ACCOUNTS><BANK_ACCOUNT>PL61109010140000071219812874</BANK_ACCOUNT></BANK_ACCOUNTS><SOURCE>/docs/501.pdf</SOURCE>");
-            using (var b = Baza(zak + Dok("DOCUMENT", "502", "SPR")))
+            string kowalski = "<CONTRACTOR><CONTRACTOR_ID>300</CONTRACTOR_ID><SHORT_NAME>KOWALSKI</SHORT_NAME><FULL_NAME>Jan Kowalski</FULL_NAME></CONTRACTOR>";
+            using (var b = Baza(zak + Dok("DOCUMENT", "502", "SPR", kontr: kowalski)))
             {
                 b.Zapisz(s => s.GetKasa().SposobyZaplaty.AddRow(new SposobZaplaty { Nazwa = "Przelew" }));
                 string wynik = Importuj(b, TypImportu.dokumenty, p => { p.Wprowadzony = true; p.ImportowacObrazyDok = true; p.Url = "https://saldeo.example/"; });
-                Assert.Equal("Import zakończony. Szczególy w logu\nIlość dokumentów wysłanych z Saldeo:2\nIlość zaimportowanych dokumentów sprzedaży:1\n"
-                    + "Ilość zaimportowanych dokumentów zakupu:1\nIlość zaimportowanych dokumentów importowych :0\n", wynik);
+                Assert.Equal("Import zakończony.\nImport zakończony. Szczególy w logu\nIlość dokumentów wysłanych z Saldeo:2\nIlość zaimportowanych dokumentów sprzedaży:1\n"
+                    + "Ilość zaimportowanych dokumentów zakupu:1\nIlość zaimportowanych dokumentów importowych :0\n \nIlość nowych kontrahentów: 1, należy wykonać synchronizacje kontrahentów. "
+                    + "\nCzy wykonać synchronizację kontrahentów?", wynik);
                 var e = Ewidencje(b).OfType<ZakupEwidencja>().Single();
                 Assert.Equal(("FV/501", "501", "501", "ZAK", "ORLEN", "Paliwo", StanEwidencji.Wprowadzony), (e.NumerDokumentu, e.NumerDodatkowy,
                     (string)e.Features[TeldaRia.Extender.EdpDokServices.CechaId], e.Definicja.Symbol, ((Kontrahent)e.Podmiot).Kod, e.Opis, e.Stan));
@@ -91,9 +93,10 @@ namespace EnovaSaldeo.Tests
                 Assert.Equal("PL61109010140000071219812874", ((Kontrahent)e.Podmiot).Rachunki.Single().Rachunek.Numer.Pełny);
                 Assert.Single(Ewidencje(b).OfType<SprzedazEwidencja>());
 
-                // A second run finds both documents imported already.
+                // A second run finds both documents imported already, and adds no contractor again.
+                int kontrahenci = CRMModule.GetInstance(b.Kontekst().Session).Kontrahenci.Count();
                 Assert.Contains("sprzedaży:0\nIlość zaimportowanych dokumentów zakupu:0", Importuj(b, TypImportu.dokumenty));
-                Assert.Equal(2, Ewidencje(b).Length);
+                Assert.Equal((2, kontrahenci), (Ewidencje(b).Length, CRMModule.GetInstance(b.Kontekst().Session).Kontrahenci.Count()));
             }
         }
 

@@ -67,8 +67,8 @@ namespace EnovaSaldeo.Tests
             string orlen = "<DEBIT_CREDIT>CREDIT</DEBIT_CREDIT><CONTRACTOR><CONTRACTOR_ID>200</CONTRACTOR_ID><SHORT_NAME>ORLEN</SHORT_NAME><FULL_NAME>Orlen SA</FULL_NAME>"
                 + "<VAT_NUMBER>774-000-14-54</VAT_NUMBER></CONTRACTOR><PROGRAM_PARAMETERS><ANALYTICAL_DESCS><ANALYTICAL_DESC><DIMENSION_NAME>MPK</DIMENSION_NAME>"
                 + "<NETTO>100.00</NETTO></ANALYTICAL_DESC></ANALYTICAL_DESCS></PROGRAM_PARAMETERS>";
-            string nowy = "<DEBIT_CREDIT>DEBIT</DEBIT_CREDIT><CONTRACTOR><CONTRACTOR_ID>300</CONTRACTOR_ID><SHORT_NAME>NOWY</SHORT_NAME><FULL_NAME>Nowy SA</FULL_NAME>"
-                + "<VAT_NUMBER>1111111111</VAT_NUMBER></CONTRACTOR>";
+            string nowy = "<DEBIT_CREDIT>DEBIT</DEBIT_CREDIT><CONTRACTOR><CONTRACTOR_ID>300</CONTRACTOR_ID><SHORT_NAME>KOWALSKI</SHORT_NAME><FULL_NAME>Jan Kowalski</FULL_NAME>"
+                + "</CONTRACTOR>";
             using (var b = Baza(Wyciag(Operacja("701", "123.00", orlen) + Operacja("702", "50.00", nowy))))
             {
                 Assert.Equal("Import zakończony. Szczególy w logu\nZałożono 1 nowych raportów.  Zaimportowano 2 operacji bankowych",
@@ -76,15 +76,16 @@ namespace EnovaSaldeo.Tests
                 var raport = Bank(b).Raporty.Cast<RaportBankowy>().Single();
                 Assert.Equal(("61 1090 1014 0000 0712 1981 2874", "2024-03-10..2024-03-11"), (raport.Rachunek.Numer, raport.Okres.ToString()));
                 var z = Bank(b).Zaplaty.Cast<Zaplata>().ToArray();
-                Assert.Equal(new[] { "701|Przychod|2024-03-11|123,00 PLN|Operacja 701|Orlen (enova)", "702|Rozchod|2024-03-11|50,00 PLN|Operacja 702|Nowy SA" },
+                Assert.Equal(new[] { "701|Przychod|2024-03-11|123,00 PLN|Operacja 701|Orlen (enova)", "702|Rozchod|2024-03-11|50,00 PLN|Operacja 702|Jan Kowalski" },
                     z.Select(x => string.Join("|", x.Features["dravevan_saldeo_operacja_id"], x.Kierunek, x.Data, x.Kwota, x.Opis, ((Kontrahent)x.Podmiot).Nazwa)));
                 Assert.All(z, x => Assert.Equal(raport.Guid, x.Raport.Guid));
                 var opis = KsiegaModule.GetInstance(b.Kontekst().Session).OpisAnalityczny.Cast<ElementOpisu>().Single();
                 Assert.Equal(("MPK", "100,00 PLN"), (opis.Wymiar, opis.Kwota.ToString()));
 
-                // A second run finds both operations imported already.
+                // A second run finds both operations imported already, and adds no contractor again.
+                int kontrahenci = CRMModule.GetInstance(b.Kontekst().Session).Kontrahenci.Count();
                 Assert.EndsWith("Założono 0 nowych raportów.  Zaimportowano 0 operacji bankowych", Importuj(b));
-                Assert.Equal((1, 2), (Bank(b).Raporty.Count(), Bank(b).Zaplaty.Count()));
+                Assert.Equal((1, 2, kontrahenci), (Bank(b).Raporty.Count(), Bank(b).Zaplaty.Count(), CRMModule.GetInstance(b.Kontekst().Session).Kontrahenci.Count()));
             }
         }
 

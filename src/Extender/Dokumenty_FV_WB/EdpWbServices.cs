@@ -49,7 +49,10 @@ namespace TeldaRia.Extender.Dokumenty_FV_WB
             Status.Il_pobranych_rap = wyciagi.Count;
             if (wyciagi.Count > 0)
             {
-                List<CONTRACTOR_BASE> kontrahenci = Synchronizuj_kontrahentow(r, wyciagi.SelectMany(Operacje).Select(o => o.CONTRACTOR), dpar.Kod_generuje_enova);
+                // Only the contractors of the operations not imported before.
+                WBankowyModule wbm = WBankowyModule.GetInstance(session);
+                List<CONTRACTOR_BASE> kontrahenci = Synchronizuj_kontrahentow(r, wyciagi.SelectMany(Operacje).Where(o => string.IsNullOrEmpty(o.BANK_OPERATION_ID)
+                    || !wbm.Zaplaty.Any(z => o.BANK_OPERATION_ID.Equals(z.Features[CechaId]))).Select(o => o.CONTRACTOR), dpar.Kod_generuje_enova);
                 // AddFeatures looks for existing names among the VAT records' features only.
                 if (!WBankowyModule.GetInstance(session).Zaplaty.FeatureDefinitions.Contains(CechaId))
                     AddFeatures(new[] { CechaId }, typeof(string), "Zaplaty", session, false, false);

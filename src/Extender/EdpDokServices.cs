@@ -60,8 +60,7 @@ namespace TeldaRia.Extender
             {
                 // Only the contractors of the documents not imported before.
                 CoreModule core = CoreModule.GetInstance(session);
-                List<CONTRACTOR_BASE> kontrahenci = Synchronizuj_kontrahentow(r, dokumenty.Where(d => string.IsNullOrEmpty(Id(d))
-                    || !core.DokEwidencja.Any(e => Id(d).Equals(e.Features[CechaId]))).Select(d => d.CONTRACTOR), dpar.Kod_generuje_enova);
+                List<CONTRACTOR_BASE> kontrahenci = Synchronizuj_kontrahentow(r, dokumenty.Where(d => !Zaimportowany(core, Id(d))).Select(d => d.CONTRACTOR), dpar.Kod_generuje_enova);
                 AddFeatures(new[] { CechaId }.Concat(dokumenty.Where(d => d.PROGRAM_PARAMETERS?.DOCUMENT_FEATURES != null)
                     .SelectMany(d => d.PROGRAM_PARAMETERS.DOCUMENT_FEATURES).Select(Nazwa_cechy)).Distinct().ToArray(), typeof(string), "DokEwidencja", session, false, false);
 
@@ -72,7 +71,7 @@ namespace TeldaRia.Extender
                     {
                         using (Session s = session.Login.CreateSession(false, false))
                         {
-                            if (!string.IsNullOrEmpty(id) && CoreModule.GetInstance(s).DokEwidencja.Any(e => id.Equals(e.Features[CechaId])))
+                            if (Zaimportowany(CoreModule.GetInstance(s), id))
                             {
                                 Trace.WriteLine(string.Format("Dokument {0} (id Saldeo {1}) był już zaimportowany.", d.NUMBER, id), Common.TraceName);
                                 continue;
@@ -101,6 +100,14 @@ namespace TeldaRia.Extender
         private static string Id(Dok_fv_base d)
         {
             return d is DOCUMENT ? ((DOCUMENT)d).DOCUMENT_ID : ((INVOICE_BASE)d).INVOICE_ID;
+        }
+
+        /// <summary>
+        /// Whether a VAT record of core keeps the service's id already.
+        /// </summary>
+        private static bool Zaimportowany(CoreModule core, string id)
+        {
+            return !string.IsNullOrEmpty(id) && core.DokEwidencja.Any(e => id.Equals(e.Features[CechaId]));
         }
 
         private static IEnumerable<Dok_fv_base> Lista<T>(List<T> l) where T : Dok_fv_base

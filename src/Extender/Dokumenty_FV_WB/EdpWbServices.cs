@@ -51,8 +51,7 @@ namespace TeldaRia.Extender.Dokumenty_FV_WB
             {
                 // Only the contractors of the operations not imported before.
                 WBankowyModule wbm = WBankowyModule.GetInstance(session);
-                List<CONTRACTOR_BASE> kontrahenci = Synchronizuj_kontrahentow(r, wyciagi.SelectMany(Operacje).Where(o => string.IsNullOrEmpty(o.BANK_OPERATION_ID)
-                    || !wbm.Zaplaty.Any(z => o.BANK_OPERATION_ID.Equals(z.Features[CechaId]))).Select(o => o.CONTRACTOR), dpar.Kod_generuje_enova);
+                List<CONTRACTOR_BASE> kontrahenci = Synchronizuj_kontrahentow(r, wyciagi.SelectMany(Operacje).Where(o => Nowa(wbm, o)).Select(o => o.CONTRACTOR), dpar.Kod_generuje_enova);
                 // AddFeatures looks for existing names among the VAT records' features only.
                 if (!WBankowyModule.GetInstance(session).Zaplaty.FeatureDefinitions.Contains(CechaId))
                     AddFeatures(new[] { CechaId }, typeof(string), "Zaplaty", session, false, false);
@@ -65,8 +64,7 @@ namespace TeldaRia.Extender.Dokumenty_FV_WB
                         using (Session s = session.Login.CreateSession(false, false))
                         {
                             WBankowyModule wb = WBankowyModule.GetInstance(s);
-                            List<BANK_OPERATION> nowe = Operacje(w).Where(o => string.IsNullOrEmpty(o.BANK_OPERATION_ID)
-                                || !wb.Zaplaty.Any(z => o.BANK_OPERATION_ID.Equals(z.Features[CechaId]))).ToList();
+                            List<BANK_OPERATION> nowe = Operacje(w).Where(o => Nowa(wb, o)).ToList();
                             if (nowe.Count == 0)
                             {
                                 Trace.WriteLine(string.Format("Wyciąg {0}: brak nowych operacji.", wyciag), Common.TraceName);
@@ -102,6 +100,14 @@ namespace TeldaRia.Extender.Dokumenty_FV_WB
         private static IEnumerable<BANK_OPERATION> Operacje(BANK_STATEMENT w)
         {
             return (IEnumerable<BANK_OPERATION>)w.BANK_OPERATIONS ?? new List<BANK_OPERATION>();
+        }
+
+        /// <summary>
+        /// Whether no bank operation of wb keeps the service's id of o yet.
+        /// </summary>
+        private static bool Nowa(WBankowyModule wb, BANK_OPERATION o)
+        {
+            return string.IsNullOrEmpty(o.BANK_OPERATION_ID) || !wb.Zaplaty.Any(z => o.BANK_OPERATION_ID.Equals(z.Features[CechaId]));
         }
 
         private static string Cyfry(string s)

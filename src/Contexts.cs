@@ -59,19 +59,19 @@ namespace TeldaRia
         /// </summary>
         readonly int sek = 3;
         [Action("/&SaldeoSMART/&Podgląd dokumentu saldeo", Mode = ActionMode.SingleSession, Target = ActionTarget.ToolbarWithText)]
-        public void start()
+        public object start()
         {
             // The licence check comes before any service call, so an unlicensed login never
             // reaches the remote lookup.
             session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja, true);
             Context.Empty.Clone(session);
-            Dzialaj();
+            return Dzialaj();
         }
 
         /// <summary>
         /// Everything the preview does behind its licence line.
         /// </summary>
-        public void Dzialaj()
+        public object Dzialaj()
         {
             // The document is looked up in the service by its number and the counterparty's NIP.
             // When the counterparty has no NIP, an empty string is sent in its place.
@@ -83,6 +83,7 @@ namespace TeldaRia
             {
                 EdpDokBaseService serv = new EdpDokBaseService(session, sek);
                 serv.Wyslij_zapytanie("search", num, podmiot);
+                return null;
             }
             catch (Exception e)
             {
@@ -92,7 +93,7 @@ namespace TeldaRia
                 // when one exists. The user sees only a generic error box that points to the log.
                 if (e.InnerException != null)
                     Trace.WriteLine(e.InnerException.Message, Common.TraceName);
-                Tools.Tools.Msg("Błąd", "Błąd podczas wyświetlania podglądu. Szczególy w logu", Soneta.Business.UI.MessageBoxInformationType.Error);
+                return Tools.Tools.Msg("Błąd", "Błąd podczas wyświetlania podglądu. Szczególy w logu", Soneta.Business.UI.MessageBoxInformationType.Error);
             }
         }
 

@@ -132,17 +132,17 @@ namespace EnovaSaldeo.Tests
         }
 
         [Fact]
-        public void PaczkaZMniejNizDwomaKontrahentamiNieJestWysylana()
+        public void PaczkaZJednymKontrahentemJestWysylana()
         {
             using (var baza = Baza())
             using (var slad = new Slad())
             {
-                // !INCYDENTALNY opens the first batch and is skipped, so A is left alone in it.
+                // !INCYDENTALNY opens the first batch and is skipped, so A is alone in it.
                 baza.Zapisz(s => { Kontrahent(s, "A", "A", ""); Kontrahent(s, "B", "B", ""); Kontrahent(s, "C", "C", ""); });
                 DravevanSaldeoContext.Set(baza.Kontekst(), "MaxIlKontrWPaczce", 2, AttributeType.Int);
                 WyslijKontrahentow(baza);
-                Assert.Equal(new[] { "B", "C" }, Nazwy(baza, SaldeoPulpit.Store.ContractorsFile, "CONTRACTOR", "SHORT_NAME"));
-                Assert.Contains("Wysłani kontrahenci 2 w paczkach: 1", slad.ToString());
+                Assert.Equal(new[] { "A", "B", "C" }, Nazwy(baza, SaldeoPulpit.Store.ContractorsFile, "CONTRACTOR", "SHORT_NAME"));
+                Assert.Contains("Wysłani kontrahenci 3 w paczkach: 2", slad.ToString());
             }
         }
 

@@ -39,5 +39,22 @@ namespace EnovaSaldeo.Tests
                 Assert.Equal(1, (int)szukanie.Element("FOUND"));
             }
         }
+
+        [Fact]
+        public void PodgladBezSaldeoPulpitPokazujeBlad()
+        {
+            using (var baza = new Baza())
+            {
+                var session = baza.Kontekst(false).Session;
+                var kontrahent = new Kontrahent();
+                session.GetCRM().Kontrahenci.AddRow(kontrahent);
+                var msg = (Soneta.Business.UI.MessageBoxInformation)new FunkcjaPodgladDokumentuSalseo
+                {
+                    Session = session,
+                    Dokument = new SprzedazEwidencja { NumerDokumentu = "FV/7/2024", Podmiot = kontrahent }
+                }.Dzialaj();
+                Assert.Equal("Błąd podczas wyświetlania podglądu. Szczególy w logu", msg.Text);
+            }
+        }
     }
 }

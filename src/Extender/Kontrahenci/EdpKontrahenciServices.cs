@@ -92,9 +92,7 @@ namespace TeldaRia.Extender.Kontrahenci
                             Tools.Tools.WriteExceptionInLogs(ex, "");
                         }
                     }
-                    // A batch with zero or one contractor is not written or sent. Its contractors
-                    // are still counted as passed, because i has already moved past them.
-                    if (xml_klient.CONTRACTORS.Count > 1)
+                    if (xml_klient.CONTRACTORS.Count > 0)
                     {
                         ile_paczek++;
                         Trace.WriteLine(string.Format("\n{0} paczka kontahentów: {1}", ile_paczek, paczka_wysylka(plik_kontr, xml_klient)), Common.TraceName);

@@ -81,9 +81,8 @@ namespace TeldaRia
                     catch (Exception e)
                     {
                         // If the registers service throws in its constructor, rejestryServices is
-                        // still null here and this line throws too; the outer catch then turns it
-                        // into an error message.
-                        if (this.rejestryServices.Errors.GetMaxErrorsType() == EdError.ErrorType.error)
+                        // still null here and only the failure below is recorded.
+                        if (this.rejestryServices?.Errors.GetMaxErrorsType() == EdError.ErrorType.error)
                         {
                             return Tools.Tools.Msg("Błąd",
                                 "Wystąpił błąd uniemozliwiający dalszą pracę. " +
@@ -92,16 +91,15 @@ namespace TeldaRia
                         }
 
                         // Only warning or error levels return early; with no recorded errors the
-                        // failure is just traced and the other exports continue.
-                        if (this.rejestryServices.Errors.GetMaxErrorsType() == EdError.ErrorType.warning)
+                        // failure is added to Info and the other exports continue.
+                        if (this.rejestryServices?.Errors.GetMaxErrorsType() == EdError.ErrorType.warning)
                         {
                             return Tools.Tools.Msg("Uwaga",
                                 "Wystąpił problem. Szczegóły w logu",
                                 MessageBoxInformationType.Warning);
                         }
 
-                        // A register failure is not added to Info, so on its own it does not turn
-                        // the final message into a failure.
+                        AddInfo("Rejestry: " + e.Message);
                         Trace.WriteLine("Rejestry: " + e.Message, DravevanTools.TraceName);
                     }
                 }
@@ -221,8 +219,7 @@ namespace TeldaRia
                 return Tools.Tools.Msg("Błąd", e.Message, MessageBoxInformationType.Error);
             }
 
-            // Success means only that Info is empty; register failures are traced but never
-            // counted here.
+            // Success means only that Info is empty.
             if (String.IsNullOrEmpty(Info))
             {
                 return Tools.Tools.Msg("Sukces", "Dane wyeksportowane poprawnie.\nSzczegóły w logu.");

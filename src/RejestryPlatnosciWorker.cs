@@ -77,8 +77,7 @@ namespace TeldaRia
                     }
                     catch (Exception e)
                     {
-                        // Failures here are only traced and never added to Info, so this action
-                        // reports success unless the outer catch fires.
+                        AddInfo("Rejestry: " + e.Message);
                         Trace.WriteLine("Rejestry: " + e.Message, DravevanTools.TraceName);
                     }
                 }
@@ -96,6 +95,7 @@ namespace TeldaRia
                     }
                     catch (Exception e)
                     {
+                        AddInfo("Formy Płatności: " + e.Message);
                         Trace.WriteLine("Formy Płatności: " + e.Message, DravevanTools.TraceName);
                     }
                 }
@@ -111,8 +111,6 @@ namespace TeldaRia
 
             if (String.IsNullOrEmpty(Info))
             {
-                // Info is not set anywhere in this method, so it stays empty unless the base class
-                // sets it.
                 return Tools.Tools.Msg("Sukces", "Dane wyeksportowane poprawnie.\nSzczegółu w logu.");
             }
 

@@ -7,7 +7,7 @@ namespace TeldaRia.Classes
         /// </summary>
         public const string CASH = "CASH";
         public const string TRANSFER = "TRANSFER";
-        public const string Naleznosc = "neleżność";
+        public const string Naleznosc = "należność";
         public const string Zobowiazanie = "zobowiązanie";
         /// <summary>
         /// Register kind names; the values match the constant names exactly.

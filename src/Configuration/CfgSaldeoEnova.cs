@@ -35,7 +35,7 @@ namespace TeldaRia.Configuration
         }
 
         /// <summary>
-        /// Stores the value in its own writable session, which is committed and saved here, so
+        /// Stores the value in the given writable session, which is committed and saved here, so
         /// sessions opened afterwards see it. An enum value is stored as int.
         /// </summary>
         public static void SetValue<T>(Session session, string name, T value, AttributeType type)
@@ -45,15 +45,12 @@ namespace TeldaRia.Configuration
             {
                 wartosc = Convert.ToInt32(wartosc, CultureInfo.InvariantCulture);
             }
-            using (Session sesja = session.Login.CreateSession(false, true))
+            using (ITransaction t = session.Logout(true))
             {
-                using (ITransaction t = sesja.Logout(true))
-                {
-                    CfgManager.GetInstance(sesja).SetValue(Wezel, name, wartosc, type);
-                    t.Commit();
-                }
-                sesja.Save();
+                CfgManager.GetInstance(session).SetValue(Wezel, name, wartosc, type);
+                t.Commit();
             }
+            session.Save();
         }
     }
 }

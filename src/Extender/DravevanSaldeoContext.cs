@@ -45,12 +45,11 @@ namespace TeldaRia.Extender
             }
         }
         /// <summary>
-        /// Uses its own session; whether the write is committed is decided by the configuration
-        /// writer.
+        /// Uses its own writable session; the configuration writer commits and saves it.
         /// </summary>
         public static void Set<T>(Context context, string name, T value, AttributeType type)
         {
-            using(Session session = context.Login.CreateSession(true, true))
+            using(Session session = context.Login.CreateSession(false, true))
             {
                 CfgSaldeoEnova.SetValue<T>(session, name, value, type);
             }

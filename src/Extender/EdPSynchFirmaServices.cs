@@ -154,9 +154,9 @@ namespace TeldaRia.Extender
                 nip = core.Config.Firma.Pieczątka.NIP.Replace("-", "").Replace(" ", "");
             }
 
-            // Any unlinked entry with a null VAT_NUMBER throws here.
+            // An unlinked entry with no VAT_NUMBER never matches.
             return firmy.COMPANIES.FindAll(p => p.COMPANY_PROGRAM_ID == null).
-                        FindAll(p => p.VAT_NUMBER.Replace("-", "").Replace(" ", "").Equals(nip));
+                        FindAll(p => p.VAT_NUMBER != null && p.VAT_NUMBER.Replace("-", "").Replace(" ", "").Equals(nip));
                 
             }
             catch (Exception e)

@@ -222,14 +222,14 @@ namespace TeldaRia.Extender
             using (Session nses = session.Login.CreateSession(false, true))
             {
                 CoreModule coreModule = CoreModule.GetInstance(nses);
-                FeatureDefinitions fd = coreModule.DokEwidencja.FeatureDefinitions;
+                var fd = coreModule.DefDokumentow.FeatureDefinitions.BaseTable.Rows.Cast<FeatureDefinition>().Where(d => d.TableName == tableName).Select(d => d.Name).ToList();
 
                 using (ITransaction t = nses.Logout(true))
                 {
                     foreach (string s in featuresList)
                     {
-                        // Names that already exist are skipped, so repeating the call with the
-                        // same list adds nothing.
+                        // Names that the table already has are skipped, so repeating the call with
+                        // the same list adds nothing.
                         if (!fd.Contains(s))
                         {
                             FeatureDefinition nf = new FeatureDefinition(tableName);

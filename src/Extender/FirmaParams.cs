@@ -118,8 +118,9 @@ namespace TeldaRia.Extender
             {
                 this.firma = firmaServices.UtworzenieFirmy();
 
-                // Error is never assigned in this class, so this test is always false and
-                // IsVisibleDane ends up true whenever UtworzenieFirmy does not throw.
+                // The service requires the short name, which comes from the company's seal.
+                if (string.IsNullOrEmpty(firma.SHORT_NAME))
+                    Error = new EdError(EdError.ErrorType.brakDanych, "Nazwa skrócona jest wymagana");
                 if (this.Error != null && Error.Type == EdError.ErrorType.brakDanych)
                 {
                     Blad = "Prosze uzupełnić dane firmy. Szczegóły w logu";

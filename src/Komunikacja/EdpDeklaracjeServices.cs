@@ -115,6 +115,8 @@ namespace TeldaRia.Komunikacja
                     Tools.Tools.Czekaj(Sek);
                     xmlServices.Read_log(file_name_full, RodzajPliku.financial_balance);
                 }
+                else
+                    return "Operacja przerwana";
             }
             catch (Exception e)
             {

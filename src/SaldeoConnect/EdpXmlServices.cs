@@ -83,10 +83,10 @@ namespace TeldaRia.SaldeoConnect
             string plik_full_name_log = string.Format(@"{0}.log", plik_full_name.Substring(0, plik_full_name.Length - 4)); //tworzy plik *.logzeż taką samą nazwa jak rozszerzonym log
             if (File.Exists(plik_full_name_log))
             {//jest taki plik
-                var Sr = new StreamReader(plik_full_name_log);
-                // Only the first line of the log is checked. An empty log makes ReadLine return
-                // null, and Contains then throws a NullReferenceException.
-                if (Sr.ReadLine().Contains("ERROR=CONNECTION"))
+                using var Sr = new StreamReader(plik_full_name_log);
+                // Only the first line of the log is checked; an empty log is not a connection
+                // error.
+                if ((Sr.ReadLine() ?? "").Contains("ERROR=CONNECTION"))
                 {//brak bezpiecznego połączenia z serwerem saldeo
                     Sr.Close();
                     throw new Exception("Błąd połączenia z serwerem Saldeo. Spróbuj później");
@@ -139,8 +139,8 @@ namespace TeldaRia.SaldeoConnect
             if (File.Exists(plik_full_name_log))
             {//jest taki plik
 
-                var Sr = new StreamReader(plik_full_name_log);
-                string linia = Sr.ReadLine();
+                using var Sr = new StreamReader(plik_full_name_log);
+                string linia = Sr.ReadLine() ?? "";
                 if (linia.Contains("ERROR=CONNECTION"))
                 {//brak bezpiecznego połączenia z serwerem saldeo
                     Sr.Close();
@@ -195,10 +195,11 @@ namespace TeldaRia.SaldeoConnect
             {
                 return Czytaj_odpowiedz_kontrahenci(odpowiedz, sb, (ROOT)dane);
             }
-            // Blocks with no timeout until the response file appears. If it never appears, the
-            // calling thread hangs.
-            while (!File.Exists(odpowiedz))
+            // Waits for the response file at most 10 seconds.
+            for (int proby = 0; !File.Exists(odpowiedz); proby++)
             {
+                if (proby == 10)
+                    throw new Exception("Brak odpowiedzi z serwera. Proszę sprawdzić \n1. Czy saldeo pulpit działa \n2. Czy jest połączenie z internetem \n3. Zwiększyć czas oczekiwania na odpowiedź");
                 Thread.Sleep(1000);//Udajemy,że robimy coś ważnego, żeby nie brać procesora
             }
             XDocument xDoc = XDocument.Load(odpowiedz);
@@ -274,9 +275,8 @@ namespace TeldaRia.SaldeoConnect
                             }
                         }
                         // If the reply has neither MESSAGE nor ERROR_MESSAGE, only the header line
-                        // is thrown. string.Format treats braces in server text as format items
-                        // and throws on unmatched ones.
-                        throw new Exception(string.Format(sb.ToString()));
+                        // is thrown.
+                        throw new Exception(sb.ToString());
                     }
                 }
             }
@@ -293,8 +293,10 @@ namespace TeldaRia.SaldeoConnect
         /// <returns>Komunikat o wynikach synchronizacji</returns>
         private string Czytaj_odpowiedz_kontrahenci(string odpowiedz, StringBuilder sb, ROOT dane)
         {
-            while (!File.Exists(odpowiedz))
+            for (int proby = 0; !File.Exists(odpowiedz); proby++)
             {
+                if (proby == 10)
+                    throw new Exception("Brak odpowiedzi z serwera. Proszę sprawdzić \n1. Czy saldeo pulpit działa \n2. Czy jest połączenie z internetem \n3. Zwiększyć czas oczekiwania na odpowiedź");
                 Thread.Sleep(1000);//Udajemy,że robimy coś ważnego, żeby nie brać procesora
             }
             XDocument xDoc = XDocument.Load(odpowiedz);
@@ -360,7 +362,7 @@ namespace TeldaRia.SaldeoConnect
                         {
                             wynik = string.Format("Błąd przetwarzania kontrahentów w SaldeoSMART: {0}", message);
                         }
-                        throw new Exception(string.Format(wynik));
+                        throw new Exception(wynik);
                     }
                     else
                     {
@@ -384,7 +386,7 @@ namespace TeldaRia.SaldeoConnect
                                 }
                             }
                         }
-                        throw new Exception(string.Format(sb.ToString()));
+                        throw new Exception(sb.ToString());
                     }
                 }
                 var contractors = xDoc.Descendants("CONTRACTOR");

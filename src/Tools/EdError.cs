@@ -58,11 +58,9 @@ namespace TeldaRia.Tools
             Trace.WriteLine(this.ErrorDescription, Common.TraceName);
         }
 
-        /// <summary>
-        /// The type argument is ignored; Type keeps its constructor value.
-        /// </summary>
         internal void SetErrorDetails(string errCode, string errDescription, ErrorType type)
         {
+            this.Type = type;
             this.ErrorDescription = errDescription;
             this.ErrorCode = errCode;
             Trace.WriteLine(this.ErrorDescription, Common.TraceName);

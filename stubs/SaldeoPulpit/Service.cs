@@ -173,10 +173,9 @@ namespace SaldeoPulpit
                 foreach (string name in new[] { "SHORT_NAME", "FULL_NAME", "VAT_NUMBER", "CITY", "POSTCODE", "STREET" })
                 {
                     string v = Xml.Val(c, name);
-                    // VAT_NUMBER is always there: the add-in compares it for every unlinked company.
-                    if (v != null || name == "VAT_NUMBER")
+                    if (v != null)
                     {
-                        e.Add(new XElement(name, v ?? ""));
+                        e.Add(new XElement(name, v));
                     }
                 }
                 list.Add(e);

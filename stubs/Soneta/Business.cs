@@ -217,6 +217,8 @@ namespace Soneta.Business
         {
             if (ReadOnly)
                 throw new InvalidOperationException("Sesja jest tylko do odczytu.");
+            if (undo == null)
+                throw new InvalidOperationException("Brak otwartej transakcji.");
         }
 
         internal object GetConfig(string key)
@@ -399,7 +401,7 @@ namespace Soneta.Business
 
         public FeatureDefinition(string tableName) => Fields["TableName"] = tableName;
 
-        internal string ForTable => Get<string>("TableName");
+        public string TableName => Get<string>("TableName");
 
         public string Name { get => Get<string>("Name"); set => Set("Name", value); }
         public FeatureTypeNumber TypeNumber { get => Get("TypeNumber", FeatureTypeNumber.String); set => Set("TypeNumber", value); }
@@ -461,7 +463,7 @@ namespace Soneta.Business
         internal FeatureDefinition Find(string name) => this.FirstOrDefault(fd => fd.Name == name);
 
         public IEnumerator<FeatureDefinition> GetEnumerator()
-            => session.Rows(FeatureDefinition.Table).Cast<FeatureDefinition>().Where(fd => fd.ForTable == tableName).GetEnumerator();
+            => session.Rows(FeatureDefinition.Table).Cast<FeatureDefinition>().Where(fd => fd.TableName == tableName).GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

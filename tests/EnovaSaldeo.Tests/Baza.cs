@@ -82,12 +82,12 @@ namespace EnovaSaldeo.Tests
 
         /// <summary>
         /// Puts a company into the service's store, as a user of the service would: linked to this
-        /// database when linked is true.
+        /// database when linked is true, with no VAT number when nip is null.
         /// </summary>
         public void FirmaWSaldeo(string id, string nip, bool linked)
         {
             var company = new XElement("COMPANY", new XElement("COMPANY_ID", id),
-                new XElement("SHORT_NAME", "Firma " + id), new XElement("VAT_NUMBER", nip));
+                new XElement("SHORT_NAME", "Firma " + id), nip == null ? null : new XElement("VAT_NUMBER", nip));
             if (linked)
                 company.Add(new XElement("COMPANY_PROGRAM_ID", CompanyProgramId));
             string file = Path.Combine(Bridge.Store.Folder, SaldeoPulpit.Store.CompaniesFile);

@@ -193,7 +193,7 @@ namespace EnovaSaldeo.Tests
                 DictionaryList = new[] { new Soneta.Business.Db.DictionaryItem { Value = "P1" } } });
             defs.AddRow(new FeatureDefinition("OpisAnalityczny") { Name = "Konto", TypeNumber = FeatureTypeNumber.Enum, ReferenceTable = ks.Konta });
             defs.AddRow(new FeatureDefinition("OpisAnalityczny") { Name = "Rodzaj", TypeNumber = FeatureTypeNumber.Enum, ReferenceTable = ks.Slowniki,
-                Code = "return ElemSlownikow.GetElementySlownikaLookup(session,\"Rodzaje\");" });
+                Code = "return ElemSlownikow.GetElementySlownikaLookup(session, \"Rodzaje\");" });
             defs.AddRow(new FeatureDefinition("OpisAnalityczny") { Name = "Ilość paliwa", Description = "Paliwo", TypeNumber = FeatureTypeNumber.Double });
         });
 
@@ -262,18 +262,36 @@ namespace EnovaSaldeo.Tests
         }
 
         [Fact]
-        public void PustaListaRejestrowNieJestZapisywana()
+        public void PustaListaRejestrowNieJestWysylana()
         {
             using (var baza = Baza())
             using (var slad = new Slad())
             {
+                var log = new StringWriter();
+                baza.Bridge.Log = log;
                 var cx = baza.Kontekst();
                 var msg = new RejestryKategorie(cx) { Params = new RejestryKategorieParams(cx) { Rejzak = true, Efp = true } }.Dzialaj();
-                Assert.Equal("Wystąpił błąd uniemozliwiający dalszą pracę. Szczegóły w logu", msg.Text);
-                var msg2 = new RejestryPlatnosciWorker(cx) { Params = new RejestryPlatnosciWorkerParams(cx) { Rejzak = true } }.Dzialaj();
-                Assert.Equal("Sukces", msg2.Caption);
-                Assert.Contains("Rejestry: Wystąpił błąd podczas wymiany danych z Saldeo Smart", slad.ToString());
+                Assert.Equal("Wystąpił problem. Szczegóły w logu", msg.Text);
+                // Registers alone, then payment methods alone: each failure is reported.
+                foreach (var (rejestry, platnosci) in new[] { (true, false), (false, true) })
+                    Assert.Equal("Wymiana danych nie powiodła się.\nSzczegóły w logu.", new RejestryPlatnosciWorker(cx)
+                        { Params = new RejestryPlatnosciWorkerParams(cx) { Rejzak = rejestry, Efp = platnosci } }.Dzialaj().Text);
+                Assert.Contains("Rejestry: Brak rejestrów do wysłania", slad.ToString());
+                Assert.DoesNotContain("SEND_MERGE_REGISTER_FILE", log.ToString());
                 Assert.Empty(Directory.GetFiles(baza.FolderFirmy));
+            }
+        }
+
+        [Fact]
+        public void BladUslugiRejestrowKonczySieBledem()
+        {
+            using (var baza = new BazaZSaldeo(nip: ""))
+            using (var slad = new Slad())
+            {
+                var cx = baza.Kontekst();
+                var msg = new RejestryKategorie(cx) { Params = new RejestryKategorieParams(cx) { Rejsprz = true } }.Dzialaj();
+                Assert.Equal("Wymiana danych nie powiodła się.\nSzczegóły w logu.", msg.Text);
+                Assert.Contains("Rejestry: Firma ma nie uzupełniony numer NIP.", slad.ToString());
             }
         }
 

@@ -1,9 +1,11 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Soneta.Business;
 using Soneta.Business.UI;
 using Soneta.Config;
+using Soneta.Core;
 using TeldaRia.Extender;
 using Xunit;
 
@@ -64,6 +66,33 @@ namespace EnovaSaldeo.Tests
             }
         }
 
+        [Fact]
+        public void BrakNazwySkroconejWPieczatceUkrywaDaneIKonczyAkcje()
+        {
+            using (var baza = new BazaZSaldeo())
+            {
+                baza.Zapisz(s => CoreModule.GetInstance(s).Config.Firma.Pieczątka.Nazwa = "");
+                Context cx = baza.Kontekst(false);
+                var p = new FirmaParams(cx);
+                Assert.Equal(("Prosze uzupełnić dane firmy. Szczegóły w logu", false), (p.Blad, p.IsVisibleDane));
+                Assert.Null(new FirmaWorker(cx) { Params = p }.BExecute_Click());
+            }
+        }
+
+        [Fact]
+        public void LogBezPlikuOdpowiedziKonczySieBrakiemOdpowiedzi()
+        {
+            using (var baza = new Baza())
+            {
+                string folder = Path.Combine(baza.Home, "saldeo");
+                var xml = new TeldaRia.SaldeoConnect.EdpXmlServices(folder);
+                File.WriteAllText(folder + "/firma.log", "READY_FILE=" + folder + "/firma-response.xml\n");
+                var odczyt = Task.Run(() => xml.Read_log(folder + "/firma.xml", TeldaRia.Classes.Common.RodzajPliku.firma));
+                Assert.True(((System.IAsyncResult)odczyt).AsyncWaitHandle.WaitOne(30000), "odczyt czeka bez końca");
+                Assert.StartsWith("Brak odpowiedzi z serwera", odczyt.Exception.InnerException.Message);
+            }
+        }
+
         static SynchronizujFirmeParams PobierzFirmy(BazaZSaldeo baza) => new SynchronizujFirmeParams(baza.Kontekst());
 
         [Fact]
@@ -72,12 +101,13 @@ namespace EnovaSaldeo.Tests
             using (var baza = new BazaZSaldeo())
             {
                 baza.FirmaWSaldeo("77", "PL 526-025-02-74", linked: false);
+                baza.FirmaWSaldeo("78", null, linked: false);
                 var p = PobierzFirmy(baza);
                 Assert.Single(p.Firmy);
                 p.SelectedCompany = p.Firmy;
                 var msg = (MessageBoxInformation)new SynchronizujFirmeWorker(baza.Kontekst()) { Params = p }.Dzialaj();
                 Assert.True(msg.Type == MessageBoxInformationType.Information, msg.Text);
-                var firma = Firmy(baza).Elements("COMPANY").Single();
+                var firma = Firmy(baza).Elements("COMPANY").Single(f => f.Element("COMPANY_PROGRAM_ID") != null);
                 Assert.Equal(baza.CompanyProgramId, (string)firma.Element("COMPANY_PROGRAM_ID"));
                 Assert.Equal("77", (string)firma.Element("COMPANY_ID"));
             }

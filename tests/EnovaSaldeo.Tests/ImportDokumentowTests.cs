@@ -166,9 +166,9 @@ namespace EnovaSaldeo.Tests
                 var podmiot = (Kontrahent)Ewidencje(b).Single().Podmiot;
                 Assert.Equal(nazwa, podmiot.Nazwa);
                 Assert.Equal(nazwa == "Nowy SA", wynik.Contains("Ilość nowych kontrahentów: 1"));
+                Assert.Equal("300", podmiot.Features["dravevan_saldeo_kontrahent_id"]);
                 if (nazwa != "Nowy SA")
                     return;
-                Assert.Equal("300", podmiot.Features["dravevan_saldeo_kontrahent_id"]);
                 // The report's answer sends the new contractor to the service.
                 msg.YesHandler();
                 Assert.Contains("Nowy SA", File.ReadAllText(Path.Combine(b.FolderFirmy, SaldeoPulpit.Store.ContractorsFile)));

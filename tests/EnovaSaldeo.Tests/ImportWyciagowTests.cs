@@ -86,6 +86,7 @@ namespace EnovaSaldeo.Tests
                 int kontrahenci = CRMModule.GetInstance(b.Kontekst().Session).Kontrahenci.Count();
                 Assert.EndsWith("Założono 0 nowych raportów.  Zaimportowano 0 operacji bankowych", Importuj(b));
                 Assert.Equal((1, 2, kontrahenci), (Bank(b).Raporty.Count(), Bank(b).Zaplaty.Count(), CRMModule.GetInstance(b.Kontekst().Session).Kontrahenci.Count()));
+                Assert.Single(Bank(b).Zaplaty.FeatureDefinitions, d => d.Name == "dravevan_saldeo_operacja_id");
             }
         }
 

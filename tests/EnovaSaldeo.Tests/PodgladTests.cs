@@ -1,5 +1,8 @@
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Soneta.CRM;
 using Soneta.EwidencjaVat;
@@ -21,8 +24,12 @@ namespace EnovaSaldeo.Tests
                     .Save(Path.Combine(baza.FolderFirmy, SaldeoPulpit.Store.DocumentsFile));
                 var session = baza.Kontekst(false).Session;
                 var kontrahent = new Kontrahent();
-                session.GetCRM().Kontrahenci.AddRow(kontrahent);
-                kontrahent.EuVAT = "1234563218";
+                using (var t = session.Logout(true))
+                {
+                    session.GetCRM().Kontrahenci.AddRow(kontrahent);
+                    kontrahent.EuVAT = "1234563218";
+                    t.Commit();
+                }
 
                 new FunkcjaPodgladDokumentuSalseo
                 {
@@ -40,20 +47,24 @@ namespace EnovaSaldeo.Tests
             }
         }
 
-        [Fact]
-        public void PodgladBezSaldeoPulpitPokazujeBlad()
+        /// <summary>No bridge on the port, or one that never answers the echo.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PodgladBezSaldeoPulpitPokazujeBlad(bool milczacy)
         {
             using (var baza = new Baza())
+            using (var gniazdo = milczacy ? new UdpClient(new IPEndPoint(IPAddress.Loopback, 28450)) : null)
             {
                 var session = baza.Kontekst(false).Session;
                 var kontrahent = new Kontrahent();
-                session.GetCRM().Kontrahenci.AddRow(kontrahent);
-                var msg = (Soneta.Business.UI.MessageBoxInformation)new FunkcjaPodgladDokumentuSalseo
+                var podglad = Task.Run(() => new FunkcjaPodgladDokumentuSalseo
                 {
                     Session = session,
                     Dokument = new SprzedazEwidencja { NumerDokumentu = "FV/7/2024", Podmiot = kontrahent }
-                }.Dzialaj();
-                Assert.Equal("Błąd podczas wyświetlania podglądu. Szczególy w logu", msg.Text);
+                }.Dzialaj());
+                Assert.True(podglad.Wait(30000), "podgląd czeka bez końca");
+                Assert.Equal("Błąd podczas wyświetlania podglądu. Szczególy w logu", ((Soneta.Business.UI.MessageBoxInformation)podglad.Result).Text);
             }
         }
     }

@@ -52,9 +52,7 @@ namespace TeldaRia.Extender.Dokumenty_FV_WB
                 // Only the contractors of the operations not imported before.
                 WBankowyModule wbm = WBankowyModule.GetInstance(session);
                 List<CONTRACTOR_BASE> kontrahenci = Synchronizuj_kontrahentow(r, wyciagi.SelectMany(Operacje).Where(o => Nowa(wbm, o)).Select(o => o.CONTRACTOR), dpar.Kod_generuje_enova);
-                // AddFeatures looks for existing names among the VAT records' features only.
-                if (!WBankowyModule.GetInstance(session).Zaplaty.FeatureDefinitions.Contains(CechaId))
-                    AddFeatures(new[] { CechaId }, typeof(string), "Zaplaty", session, false, false);
+                AddFeatures(new[] { CechaId }, typeof(string), "Zaplaty", session, false, false);
 
                 foreach (BANK_STATEMENT w in wyciagi)
                 {

@@ -108,11 +108,11 @@ namespace TeldaRia.Extender.Firma
             }
             
             /// <summary>
-            /// Changes the code and description but keeps Type and any exception text already
-            /// stored.
+            /// Changes the type, code and description but keeps any exception text already stored.
             /// </summary>
             internal void SetErrorDetails(string errCode, string errDescription, ErrorType type)
             {
+                Type = type;
                 ErrorDescription = errDescription;
                 ErrorCode = errCode;
                 Trace.WriteLine(ErrorDescription, Classes.Common.TraceName);

@@ -169,16 +169,17 @@ namespace TeldaRia.Extender.Kategori_rejestry_konta
                             bool nietypowyslownik = false; 
                             xml_cecha.DIMENSION_VALUES = new List<AnalitFeatures.DIMENSION_VALUE>();
                             // For dictionary-element lookups the dictionary name is cut out of the
-                            // feature's code text; the substring starts one character after the
-                            // call prefix to skip the opening quote, and ends at the next quote.
+                            // feature's code text, between the first two quotes after the call
+                            // prefix.
                             if (fd.ReferenceTable.Name == "ElemSlownika" && fd.Code.ToString().Contains("return ElemSlownikow.GetElementySlownikaLookup(session,"))
                             {
                                 var d = fd.Code.ToString();
                                 string txtfind = "ElemSlownikow.GetElementySlownikaLookup(session,";
                                 var po = d.IndexOf(txtfind);
                                 var l = txtfind.Length;
-                                int p1 = d.IndexOf('"', po + l + 2);
-                                var wynik = d.Substring(po + l + 1, p1 - (po + l + 1));
+                                int p0 = d.IndexOf('"', po + l);
+                                int p1 = d.IndexOf('"', p0 + 1);
+                                var wynik = d.Substring(p0 + 1, p1 - (p0 + 1));
 
                                 if (wynik.Length > 0)
                                 {

@@ -189,8 +189,8 @@ namespace TeldaRia.Extender.Kategori_rejestry_konta
                 Przygotuj_kategorie("7", v7, xml_categorie);
             }
             // CATEGORIES is only created inside Przygotuj_kategorie, so with all three flags false
-            // it stays null and Count() throws rather than reaching the "no accounts" message.
-            if (xml_categorie.CATEGORIES.Count() > 0)
+            // it stays null and the "no accounts" message is thrown.
+            if (xml_categorie.CATEGORIES?.Count() > 0)
             {
                 try
                 {

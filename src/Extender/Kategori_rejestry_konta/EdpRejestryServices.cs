@@ -69,10 +69,10 @@ namespace TeldaRia.Extender.Kategori_rejestry_konta
             }
             else
             {
-                // An empty list is only a warning: the file is not written, yet the send below
-                // still runs with whatever file exists at that path.
+                // An empty list is only a warning: nothing is written or sent.
                 TeldaRia.Tools.EdError err = new TeldaRia.Tools.EdError(TeldaRia.Tools.EdError.ErrorType.warning, "Brak rejestrów do wysłania ");
                 Errors.AddError(err);
+                throw new Exception(err.ErrorDescription);
 
             }
 

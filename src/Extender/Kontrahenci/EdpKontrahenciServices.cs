@@ -432,7 +432,7 @@ namespace TeldaRia.Extender.Kontrahenci
                                 }
 
                                 kontrahent.Features["dravevan_saldeo_kontrahent_id"] = contraktor.CONTRACTOR_ID;
-                                continue;
+                                t.Commit();
                             }
                             else
                             {
@@ -540,7 +540,6 @@ namespace TeldaRia.Extender.Kontrahenci
                                         kontrahent = (Kontrahent)kontrahenci_view.GetFirst();
                                     }
                                 }
-                                t.Commit();
                                 if (!(kontrahent == null))
                                 {
                                     // The Guid is written back to the imported contractor, so
@@ -549,6 +548,7 @@ namespace TeldaRia.Extender.Kontrahenci
                                     contraktor.CONTRACTOR_PROGRAM_ID = kontrahent.Guid.ToString();
                                     kontrahent.Features["dravevan_saldeo_kontrahent_id"] = contraktor.CONTRACTOR_ID;
                                 };
+                                t.Commit();
                             }
 
                         }

@@ -150,8 +150,8 @@ namespace TeldaRia.Extender.Virtual
                     return false;
                 }
 
-                // The command is sent only after a confirmed login. A false result here means
-                // nothing was sent and no error was recorded.
+                // The command is sent only after a confirmed login. A failed check is recorded in
+                // Errors by the catch below.
                 if (is_loged(port, wersja_xml))
                 {
 
@@ -208,12 +208,14 @@ namespace TeldaRia.Extender.Virtual
         }
         /// <summary>
         /// Returns true only if the client confirms the login through the log file. Every other
-        /// outcome returns false without throwing.
+        /// outcome throws with its reason.
         /// </summary>
         private bool is_loged(int port, string wersja_xml)
         {
             UdpClient udpClient = new UdpClient(host, port);
             string plik = Path + @"\logowanie";
+            // A log left by an earlier check must not answer for this one.
+            File.Delete(plik + ".log");
             string cmd = "IS_LOGGED=" + plik;
             var dataOut = Encoding.UTF8.GetBytes(cmd);
             udpClient.Send(dataOut, dataOut.Length);
@@ -229,14 +231,13 @@ namespace TeldaRia.Extender.Virtual
                     while ((s = sr.ReadLine()) != null)
                     {
                         // Only a line that equals "LOGGED" exactly (case-sensitive, no surrounding
-                        // spaces) counts as logged in. A file without such a line yields false.
+                        // spaces) counts as logged in. A file without such a line throws.
                         if (s.Equals("LOGGED"))
                         {
                             return true;
                         }
                     }
-                    new Exception("Użytkownik nie zalogowany do Saldeo Pulpit");
-                    return false;
+                    throw new Exception("Użytkownik nie zalogowany do Saldeo Pulpit");
 
                 }
             }
@@ -257,14 +258,12 @@ namespace TeldaRia.Extender.Virtual
                                 return true;
                             }
                         }
-                        new Exception("Użytkownik nie zalogowany do Saldeo Pulpit");
-                        return false;
+                        throw new Exception("Użytkownik nie zalogowany do Saldeo Pulpit");
                     }
                 }
                 else
                 {
-                    new Exception("SaldeoPulpit nie odpowiada. Jeśli problem się powtarza skontaktuj się w dostawcą programu SaldeoPulpit");
-                    return false;
+                    throw new Exception("SaldeoPulpit nie odpowiada. Jeśli problem się powtarza skontaktuj się w dostawcą programu SaldeoPulpit");
                 }
             }
         }
@@ -278,13 +277,13 @@ namespace TeldaRia.Extender.Virtual
                 {
                     // Port discovery always goes through the fixed port 28450 by sending the
                     // Windows user name as an echo request.
-                    UdpClient udpClient = new UdpClient(host, 28450);
+                    using UdpClient udpClient = new UdpClient(host, 28450);
                     string cmd = string.Format("SEND_ECHO={0}", Environment.UserName);
                     var dataOut = Encoding.UTF8.GetBytes(cmd);
                     udpClient.Send(dataOut, dataOut.Length);
                     IPEndPoint ep = new IPEndPoint(IPAddress.Any, 28450);
-                    // Receive blocks until a datagram arrives, and no receive timeout is set here,
-                    // so a client that never replies stalls the caller.
+                    // A client that never replies ends the wait after 1 + Sek seconds.
+                    udpClient.Client.ReceiveTimeout = (Sek + 1) * 1000;
                     var result = udpClient.Receive(ref ep);
                     var response = UTF8Encoding.UTF8.GetString(result);
                     if (string.IsNullOrEmpty(response))

@@ -401,7 +401,7 @@ namespace Soneta.Business
 
         public FeatureDefinition(string tableName) => Fields["TableName"] = tableName;
 
-        public string TableName => Get<string>("TableName");
+        public new string TableName => Get<string>("TableName");
 
         public string Name { get => Get<string>("Name"); set => Set("Name", value); }
         public FeatureTypeNumber TypeNumber { get => Get("TypeNumber", FeatureTypeNumber.String); set => Set("TypeNumber", value); }

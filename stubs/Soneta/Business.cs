@@ -1,7 +1,8 @@
 // Stand-in for the ERP host's API (not the real host): databases, logins, sessions, transactions,
 // rows, tables, views, conditions, features, contexts and the attributes the add-in uses.
 // Design: the database keeps "master" rows; each session works on its own copies (one object per
-// row within a session) and publishes its committed changes to the database on Save.
+// row within a session), changes rows only inside an open transaction, and publishes its committed
+// changes to the database on Save.
 using System;
 using System.Collections;
 using System.Collections.Generic;

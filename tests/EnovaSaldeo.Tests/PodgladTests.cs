@@ -51,7 +51,7 @@ namespace EnovaSaldeo.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void PodgladBezSaldeoPulpitPokazujeBlad(bool milczacy)
+        public async Task PodgladBezSaldeoPulpitPokazujeBlad(bool milczacy)
         {
             using (var baza = new Baza())
             using (var gniazdo = milczacy ? new UdpClient(new IPEndPoint(IPAddress.Loopback, 28450)) : null)
@@ -63,8 +63,8 @@ namespace EnovaSaldeo.Tests
                     Session = session,
                     Dokument = new SprzedazEwidencja { NumerDokumentu = "FV/7/2024", Podmiot = kontrahent }
                 }.Dzialaj());
-                Assert.True(podglad.Wait(30000), "podgląd czeka bez końca");
-                Assert.Equal("Błąd podczas wyświetlania podglądu. Szczególy w logu", ((Soneta.Business.UI.MessageBoxInformation)podglad.Result).Text);
+                Assert.True(await Task.WhenAny(podglad, Task.Delay(30000)) == podglad, "podgląd czeka bez końca");
+                Assert.Equal("Błąd podczas wyświetlania podglądu. Szczególy w logu", ((Soneta.Business.UI.MessageBoxInformation)await podglad).Text);
             }
         }
     }

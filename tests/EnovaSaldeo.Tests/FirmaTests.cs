@@ -80,7 +80,7 @@ namespace EnovaSaldeo.Tests
         }
 
         [Fact]
-        public void LogBezPlikuOdpowiedziKonczySieBrakiemOdpowiedzi()
+        public async Task LogBezPlikuOdpowiedziKonczySieBrakiemOdpowiedzi()
         {
             using (var baza = new Baza())
             {
@@ -88,8 +88,8 @@ namespace EnovaSaldeo.Tests
                 var xml = new TeldaRia.SaldeoConnect.EdpXmlServices(folder);
                 File.WriteAllText(folder + "/firma.log", "READY_FILE=" + folder + "/firma-response.xml\n");
                 var odczyt = Task.Run(() => xml.Read_log(folder + "/firma.xml", TeldaRia.Classes.Common.RodzajPliku.firma));
-                Assert.True(((System.IAsyncResult)odczyt).AsyncWaitHandle.WaitOne(30000), "odczyt czeka bez końca");
-                Assert.StartsWith("Brak odpowiedzi z serwera", odczyt.Exception.InnerException.Message);
+                Assert.True(await Task.WhenAny(odczyt, Task.Delay(30000)) == odczyt, "odczyt czeka bez końca");
+                Assert.StartsWith("Brak odpowiedzi z serwera", (await Assert.ThrowsAnyAsync<System.Exception>(() => odczyt)).Message);
             }
         }
 
